@@ -1,0 +1,44 @@
+using System.Collections;
+using DiskCardGame;
+
+namespace MelnoTro;
+
+public class GrievousDisplay : AbilityBehaviour
+{
+	public override Ability Ability => ability;
+
+	public static Ability ability;
+
+	public static void Init()
+	{
+		ability = SigilSetupUtility.MakeNewSigil("Grievous Display", "When a card bearing this sigil attacks an opposing creature and it perishes, creatures to the left and right of the target lose 1 Power.", "It's not easy on the eyes.", typeof(GrievousDisplay), [AbilityMetaCategory.Part1Rulebook, AbilityMetaCategory.Part1Modular], 3, true, true, "sauriascare").ability;
+	}
+
+	public override bool RespondsToOtherCardDie(PlayableCard card, CardSlot deathSlot, bool fromCombat, PlayableCard killer)
+	{
+		// Fires for any death this card caused, whether or not it came from combat.
+		return killer == Card;
+	}
+
+	public override IEnumerator OnOtherCardDie(PlayableCard card, CardSlot deathSlot, bool fromCombat, PlayableCard killer)
+	{
+		yield return PreSuccessfulTriggerSequence();
+		// Neighbours are taken from the dead card's slot, so both sides of the victim lose 1
+		// Power.
+		CardSlot temp = BoardManager.Instance.GetAdjacent(card.Slot, true);
+		if (temp != null && temp.Card != null)
+		{
+			temp.Card.Anim.NegationEffect(true);
+			// Temporary mods last only for the current battle; Power can fall to zero or below.
+			temp.Card.temporaryMods.Add(new CardModificationInfo(-1, 0));
+		}
+		temp = BoardManager.Instance.GetAdjacent(card.Slot, false);
+		if (temp != null && temp.Card != null)
+		{
+			temp.Card.Anim.NegationEffect(true);
+			temp.Card.temporaryMods.Add(new CardModificationInfo(-1, 0));
+		}
+		yield return LearnAbility(0.25f);
+		yield break;
+	}
+}

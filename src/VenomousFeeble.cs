@@ -1,0 +1,56 @@
+/*
+ * When its bearer deals damage, it gives the damaged card the PoisonedFeeble ability through a
+ * temporary mod. RespondsToDealDamage checks only that both cards are real, and OnDealDamage does
+ * the rest of the filtering.
+ */
+using System.Collections;
+using System.Collections.Generic;
+using UnityEngine;
+using DiskCardGame;
+
+namespace MelnoTro {
+	public class VenomousFeeble : AbilityBehaviour {
+		public static Ability ability;
+
+		public static void Init() {
+			ability = SigilSetupUtility.MakeNewSigil(
+				"Venomous (Feeble)",
+				"When a card bearing this sigil deals damage to another card without Made of Stone, its target gains Poisoned (Feeble) effect. Affected cards lose 1 Health whenever they attempt to attack.",
+				"Its victim will not remain mobile for long.", typeof(VenomousFeeble),
+				new List<AbilityMetaCategory>() { AbilityMetaCategory.Part1Rulebook },
+				3, false, true, "sauriaavenoma", false
+			).ability;
+		}
+
+		public override bool RespondsToDealDamage(int amount, PlayableCard target) {
+			return Util.CheckReal(Card, false, false) && Util.CheckReal(target, true, true);
+		}
+
+		public Ability toAdd() {
+			return PoisonedFeeble.ability;
+		}
+
+		public override Ability Ability {
+			get {
+				return VenomousFeeble.ability;
+			}
+		}
+
+		public override IEnumerator OnDealDamage(int amount, PlayableCard target) {
+			// Targets with Made of Stone are skipped. So is a target that already has the poison
+			// ability, so repeated hits never add a second copy or replay the effect.
+			if (Util.CheckReal(target, true, true) && !target.HasAbility(Ability.MadeOfStone) && !target.HasAbility(toAdd())) {
+				yield return PreSuccessfulTriggerSequence();
+				target.AddTemporaryMod(new CardModificationInfo { abilities = { toAdd() } });
+                // The animations play only when the target has an animation controller, but the
+                // card is re-rendered either way to show the new sigil.
+                if (target.Anim != null) {
+                    target.Anim.PlayTransformAnimation();
+                    target.Anim.PlaySacrificeParticles();
+                }
+                target.RenderCard();
+                yield return LearnAbility(0.1f);
+			}
+		}
+	}
+}
