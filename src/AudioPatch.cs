@@ -10,7 +10,6 @@ using InscryptionAPI.Items;
 using System;
 using System.Linq;
 using System.Collections.Generic;
-using System.Reflection.Emit;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using Pixelplacement;
@@ -35,8 +34,8 @@ namespace MelnoTro
             List<string> audiolist = new List<string>()
             {
                 "belvavo_blizzard",
-                "belvavo_quake",
-                "belvavo_middle_loop"
+                "sauria_quake",
+                "sauria_middle_loop"
             };
 
             for (int i = 0; i < audiolist.Count; i++)
@@ -47,7 +46,7 @@ namespace MelnoTro
                 if (!__instance.SFX.Any(ac => ac.name.Equals(clipName, StringComparison.InvariantCultureIgnoreCase)))
                 {
                     //Create a clip, create and open a stream to your .ogg using that, and add it to the audio controller.
-                    AudioClip ac = SoundManager.LoadAudioClip("Belvavo", clipName + ".ogg");
+                    AudioClip ac = SoundManager.LoadAudioClip("Belvavo", clipName.Replace("sauria_", "belvavo_") + ".ogg"); // the files are all named belvavo_*.ogg
 
                     // Clips are looked up by name, so the name must match the key used when
                     // playing it.

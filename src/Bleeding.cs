@@ -87,7 +87,7 @@ namespace MelnoTro
                 if(survive >= 10)
                     MelnoTroAch.AchievementsMain.Unlocked(MelnoTroAch.AchievementsSaveMain.Bleed, MelnoTroAch.AchievementsMain.Bleed);
             }
-            BleedingA.CheckBleedingA(Card);
+            yield return BleedingA.CheckBleedingA(Card);
             Singleton<ViewManager>.Instance.Controller.LockState = ViewLockState.Unlocked;
             yield break;
         }

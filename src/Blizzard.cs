@@ -17,7 +17,7 @@ namespace MelnoTro
 				"Winter is coming.",
 				typeof(Blizzard),
 				new() { AbilityMetaCategory.Part1Rulebook },
-				atlasEffect: "sauriawinter"
+				tex: "sauriawinter"
 			).ability;
 
         public override Ability Ability => ability;

@@ -30,7 +30,7 @@ namespace MelnoTro
 				true,//OOB
 				false,
 				"sauriagbone",
-				showPortrait: false
+				isActivated: false
 			).ability;
 		}
 

@@ -9,7 +9,6 @@
  */
 using DiskCardGame;
 using System.Collections;
-using MelnoTroAch.nanoid;
 using UnityEngine;
 using System.Collections.Generic;
 using MelnoTroAch;

@@ -16,8 +16,10 @@ namespace MelnoTro
                 rulebookDescription: "At the end of the turn, all other cards on the owner's side of board heal 1 Health while a card bearing this sigil is alive.",
 				flavorText: "It tends to their wounds.",
 				t: typeof(Caretaker),
-                aid: "sauriahealall").ability;
+                tex: "sauriahealall").ability;
         }
+
+        public override Ability Ability => ability;
 
         public override bool RespondsToTurnEnd(bool playerTurnEnd)
         {

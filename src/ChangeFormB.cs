@@ -4,7 +4,6 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using DiskCardGame;
-using DG.Tweening;
 using UnityEngine;
 using HarmonyLib;
 using InscryptionAPI.Card;

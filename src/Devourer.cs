@@ -8,7 +8,6 @@ using System.Linq;
 using UnityEngine;
 using DiskCardGame;
 using System.Collections;
-using FMOD.Studio;
 using HarmonyLib;
 using Pixelplacement;
 using InscryptionAPI;

@@ -25,7 +25,7 @@ namespace MelnoTro
 			yield break;
 		}
 
-		public static void GenerateEvent(string name, List<CustomLine> mainLines, List<List<CustomLine>> repeatLines)
+		public static void GenerateEvent(string name, List<CustomLine> mainLines, List<List<CustomLine>> repeatLines = null)
 		{
 			DialogueManager.GenerateEvent("Belvavo", name, mainLines, repeatLines);
 		}

@@ -9,7 +9,6 @@ using InscryptionAPI.Saves;
 using InscryptionAPI.Items;
 using System.Collections;
 using System.Collections.Generic;
-using System.Reflection.Emit;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using Pixelplacement;

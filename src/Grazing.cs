@@ -6,7 +6,6 @@ using System.Collections.Generic;
 using UnityEngine;
 using DiskCardGame;
 using System.Collections;
-using FMOD.Studio;
 using HarmonyLib;
 using Pixelplacement;
 using InscryptionAPI;

@@ -27,7 +27,7 @@ namespace MelnoTro
 				false,//isOverpowered
 				false,
 				"sauriagivehealthall",
-				showPortrait: false
+				isActivated: false
 			).ability;
         }
 

@@ -25,8 +25,7 @@ namespace MelnoTro
 				typeof(GroupUp),
 				new() { AbilityMetaCategory.Part1Modular },
 				powerLevel: 3,
-				isCurse: true,
-				iconPath: "sauriacopy").ability;
+				tex: "sauriacopy").ability;
 		}
 
 		/// <summary>

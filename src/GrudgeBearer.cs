@@ -61,11 +61,11 @@ namespace MelnoTro
 
         public override bool RespondsToUpkeep(bool playerUpkeep)
         {
-            if (Util.CheckReal(Card, real: true, alive: true))
+            if (Util.CheckReal(Card, checkDead: true, checkHP: true))
             {
                 // Uses the same filter as OnUpkeep, so the trigger only fires when at least one
                 // living marked enemy exists.
-                return Singleton<BoardManager>.Instance.GetSlots(Card.OpponentCard).Exists((CardSlot x) => Util.CheckReal(x.Card, real: true, alive: true) && x.Card.HasAbility(GrudgeTarget.ability));
+                return Singleton<BoardManager>.Instance.GetSlots(Card.OpponentCard).Exists((CardSlot x) => Util.CheckReal(x.Card, checkDead: true, checkHP: true) && x.Card.HasAbility(GrudgeTarget.ability));
             }
             return false;
         }
@@ -74,7 +74,7 @@ namespace MelnoTro
         {
             // Queried again because the board can change between the check and the trigger; an
             // empty list makes this a no-op.
-            List<CardSlot> slots = Singleton<BoardManager>.Instance.GetSlots(Card.OpponentCard).FindAll((CardSlot x) => Util.CheckReal(x.Card, real: true, alive: true) && x.Card.HasAbility(GrudgeTarget.ability));
+            List<CardSlot> slots = Singleton<BoardManager>.Instance.GetSlots(Card.OpponentCard).FindAll((CardSlot x) => Util.CheckReal(x.Card, checkDead: true, checkHP: true) && x.Card.HasAbility(GrudgeTarget.ability));
 
             if (slots.Count > 0)
             {

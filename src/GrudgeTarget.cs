@@ -19,7 +19,7 @@ namespace MelnoTro
                 flavorText: "A permanent stain.",
                 t: typeof(GrudgeTarget),
                 powerLevel: -2,
-                aid: "sauriagrudget").ability;
+                tex: "sauriagrudget").ability;
         }
 
         public override Ability Ability {

@@ -16,7 +16,7 @@ namespace MelnoTro
                 "Upon taking damage, the bearer of this sigil returns to owner's hand if it's still alive.", "Sometimes, cowards do survive.",
                 typeof(HastyEscape),
                 new List<AbilityMetaCategory> { AbilityMetaCategory.Part1Rulebook },
-                -1, false, false, "sauriaescape2", proper: false).ability;
+                -1, false, false, "sauriaescape2").ability;
         }
         
         public override Ability Ability => ability;

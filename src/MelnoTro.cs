@@ -111,10 +111,9 @@ namespace MelnoTro
                     AbilityMetaCategory.Part1Rulebook
                 },
                 powerLevel: 4,
-                passive: false,
                 canStack: false,
                 tex: "sauriaquake",
-                disableAfterTrigger: true
+                isActivated: true
             ).ability;
         }
 

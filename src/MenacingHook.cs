@@ -17,7 +17,6 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
-using static DiskCardGame.CardLoader;
 
 namespace MelnoTro
 
@@ -33,7 +32,7 @@ namespace MelnoTro
         public static void Init()
         {
             ability = SigilSetupUtility.MakeNewSigil("Menacing Hook", "At the end of the owner's turn, if the opposing card's Health is not higher than the Power of a card bearing this sigil, the opposing card is removed from the board and added to your hand. This sigil is removed afterwards.",
-                "It can't help but join your beasts.", typeof(MenacingHook), new() { AbilityMetaCategory.Part1Modular }, powerLevel: 5, iconPath: "sauriahook").ability;
+                "It can't help but join your beasts.", typeof(MenacingHook), new() { AbilityMetaCategory.Part1Modular }, powerLevel: 5, tex: "sauriahook").ability;
 
             DialogueEventGenerator.GenerateEvent("BelvavoHookLearned", new List<CustomLine> {
                 "There are still more beasts to hook.",

@@ -21,7 +21,7 @@ namespace MelnoTro
 		{
 			// Requires a living opposing card with Attack above 0; an empty or zero-attack
 			// opposing slot means no attack.
-			return Util.CheckReal(Card, real : true, alive : true) && Card.slot.IsPlayerSlot == playerTurnEnd && Util.CheckReal(Card.slot.opposingSlot.Card, real : true, alive : true) && Card.slot.opposingSlot.Card.Attack > 0;
+			return Util.CheckReal(Card, checkDead : true, checkHP : true) && Card.slot.IsPlayerSlot == playerTurnEnd && Util.CheckReal(Card.slot.opposingSlot.Card, checkDead : true, checkHP : true) && Card.slot.opposingSlot.Card.Attack > 0;
 		}
 		public override IEnumerator OnTurnEnd(bool playerTurnEnd)
 		{

@@ -10,7 +10,6 @@ using System.Collections.Generic;
 using DiskCardGame;
 using UnityEngine;
 using GBC;
-using GameConsole;
 using HarmonyLib;
 using InscryptionAPI.Card;
 using InscryptionAPI.Helpers;

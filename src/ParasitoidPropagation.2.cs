@@ -54,7 +54,7 @@ namespace MelnoTro
 			}
 			// The bearer may have died in the exchange, so learning is shown only while it is
 			// still alive.
-			if(Util.CheckReal(Card, real : true, alive : true))
+			if(Util.CheckReal(Card, checkDead : true, checkHP : true))
 			{
 				yield return LearnAbility();
 			}

@@ -37,7 +37,7 @@ public class Persistent : AbilityBehaviour {
             "That creature will not give up so easily.",
             typeof(Persistent),
             [AbilityMetaCategory.Part1Rulebook, AbilityMetaCategory.Part1Modular],
-            powerLevel: 2, isCurseAbility: false, canStack: false, artfile: "sauriapersist"
+            powerLevel: 2, canStack: false, tex: "sauriapersist"
         ).ability;
     }
 

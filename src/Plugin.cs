@@ -105,6 +105,8 @@ namespace MelnoTro
             Harmony.PatchAll();
 
             // General
+            AquaticAmbusher.Init();
+            AssistAttack.Init();
             Avenging.Init();
             AvengingStrike.Init();
             Bleeding.Init();
@@ -114,6 +116,7 @@ namespace MelnoTro
             BoneBlast.Init();
             BoneGift.Init();
             BoneOffering.Init();
+            BoneThief.Init();
             Cannibalistic.Init();
             Caretaker.Init();
             Catapult.Init();
@@ -123,6 +126,7 @@ namespace MelnoTro
             Cruelty.Init();
             DeepFreeze.Init();
             DesperatePush.Init();
+            Devourer.Init();
             Dismember.Init();
             Embolden.Init();
             Enduring.Init();
@@ -132,43 +136,61 @@ namespace MelnoTro
             GroundSmash.Init();
             GeneticFlaw.Init();
             GeneticPerfection.Init();
+            Grazing.Init();
             GreaterCatapult.Init();
             GreaterGrudgeBearer.Init();
             GreaterEmbolden.Init();
             GreaterNurture.Init();
             GrievousDisplay.Init();
+            GroupUp.Init();
             GrudgeBearer.Init();
             GrudgePowered.Init();
             GrudgeTarget.Init();
             HastyEscape.Init();
+            Herd.Init();
             Indominus.Init();
+            KindredCall.Init();
+            KindredEndurance.Init();
+            KindredPower.Init();
             KnockBack.Init();
             Memento.Init();
+            MenacingHook.Init();
             Micro.Init();
             MovementCommand.Init();
             Nurture.Init();
             Outburst.Init();
+            Paralyzed.Init();
+            ParalyzingStrike.Init();
             ParasitoidPropagation.Init();
             ParentalCare.Init();
             PartingBone.Init();
+            PerilousWaves.Init();
             Persistent.Init();
+            PoisonedDying.Init();
+            PoisonedFeeble.Init();
             Protective.Init();
             ProtectiveParent.Init();
             PurpleEm2App.Init();
             PurpleEmApp.Init();
             Pursuer.Init();
             Quake.Init();
+            Ram.Init();
             Raptor.Init();
             RedEmApp.Init();
+            RulerOfTheWaves.Init();
             ServedDinner.Init();
             ShoalStrike.Init();
+            SigilThief.Init();
             Skittish.Init();
             SprinterStrike.Init();
             StickyTongue.Init();
             TacticalRetreat.Init();
             TearThrough.Init();
             Territorial.Init();
+            ThunderStrike.Init();
             Tyranny.Init();
+            VenomousFeeble.Init();
+            VenomousLethal.Init();
             ViciousGrowth.Init();
             Wounding.Init();
 
@@ -185,6 +207,8 @@ namespace MelnoTro
 
             CreateJPList();
             MelnoTroAch.AchievementsMain.CreateCardList();
+            if (AchFound)
+                MelnoTroAch.AchievementsMain.CreateAchievements();
         }
 
         public static AssetBundle LoadBundle(string path)

@@ -9,10 +9,8 @@ using System.Collections.Generic;
 using UnityEngine;
 using DiskCardGame;
 using System.Collections;
-using FMOD.Studio;
 using HarmonyLib;
 using Pixelplacement;
-using System.Web;
 using InscryptionAPI;
 using DiskCardGame;
 

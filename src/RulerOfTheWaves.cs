@@ -7,8 +7,6 @@ using UnityEngine;
 using DiskCardGame;
 using InscryptionAPI.Card;
 
-using static Pixelplacement.Tween;
-using static UnityEngine.Mathf;
 
 namespace MelnoTro
 {

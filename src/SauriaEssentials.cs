@@ -65,7 +65,7 @@ namespace MelnoTro
 				"Prolonged combat is fortifying this beast.",
 				typeof(Enduring),
 				new List<AbilityMetaCategory> { AbilityMetaCategory.Part1Rulebook, AbilityMetaCategory.Part1Modular },
-				pixelIconPath: "sauriaend"
+				tex: "sauriaend"
 			).ability;
 		}
 
@@ -212,7 +212,7 @@ namespace MelnoTro
                 "A brutal display",
                 typeof(TearThrough),
                 new List<AbilityMetaCategory> { AbilityMetaCategory.Part1Rulebook, AbilityMetaCategory.Part1Modular },
-                pixelIconPath: "sauriathrash"
+                tex: "sauriathrash"
             ).ability;
         }
 

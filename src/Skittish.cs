@@ -24,8 +24,8 @@ namespace MelnoTro
                                      "This creature appears to be rather skittish.",
                                      typeof(Skittish),
                                      new List<AbilityMetaCategory> { AbilityMetaCategory.Part1Rulebook, AbilityMetaCategory.Part1Modular },
-                                     powerlevel: 1, standardPlayerSigil: false, stackable: true,
-                                     iconFilename: "sauriaattackretreat").ability;
+                                     powerLevel: 1, canStack: true,
+                                     tex: "sauriaattackretreat").ability;
         }
 
         private bool RespondsToTrigger(PlayableCard otherCard)

@@ -16,7 +16,7 @@ namespace MelnoTro
                 "At the end of the owner's turn, the bearer of this sigil returns to owner's hand if it's still alive.", 
                 "It doesn't feel the need to stay on the board.",
                 typeof(TacticalRetreat), [AbilityMetaCategory.Part1Rulebook],
-                -3, hasConduitCircuitry: false, false, "sauriaescape", proper: false).ability;
+                -3, canStack: false, false, "sauriaescape").ability;
         }
 
         public override Ability Ability => ability;

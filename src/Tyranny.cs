@@ -34,7 +34,7 @@ namespace MelnoTro
         public override IEnumerator OnBloodAbilityPostAllSacrifices()
         {
             // The whole effect is skipped when this card is not a real card on the board.
-            if (Util.CheckReal(Card, ignoreManager: true))
+            if (Util.CheckReal(Card))
             {
                 yield return PreSuccessfulTriggerSequence();
                 Card.Anim.NegationEffect();
@@ -49,10 +49,10 @@ namespace MelnoTro
                 CardSlot left = BoardManager.Instance.GetAdjacent(Card.Slot, true);
                 // An empty or missing left slot is skipped; the neighbour gets +1/+1 but no
                 // negation.
-                if (left != null && Util.CheckReal(left.Card, ignoreManager: true)) { left.Card.Anim.NegationEffect(); left.Card.temporaryMods.Add(new CardModificationInfo(1, 1)); left.Card.OnStatsChanged(); }
+                if (left != null && Util.CheckReal(left.Card)) { left.Card.Anim.NegationEffect(); left.Card.temporaryMods.Add(new CardModificationInfo(1, 1)); left.Card.OnStatsChanged(); }
                 CardSlot right = BoardManager.Instance.GetAdjacent(Card.Slot, false);
                 // The right neighbour is handled the same way, so at most three cards are boosted.
-                if (right != null && Util.CheckReal(right.Card, ignoreManager: true)) { right.Card.Anim.NegationEffect(); right.Card.temporaryMods.Add(new CardModificationInfo(1, 1)); right.Card.OnStatsChanged(); }
+                if (right != null && Util.CheckReal(right.Card)) { right.Card.Anim.NegationEffect(); right.Card.temporaryMods.Add(new CardModificationInfo(1, 1)); right.Card.OnStatsChanged(); }
                 yield return LearnAbility(0.25f);
 
             }

@@ -111,7 +111,7 @@ namespace MelnoTro
 			// to Count-1, and an empty list throws.
 			return list[UnityEngine.Random.Range(0, list.Count)];
 		}
-		public static T SeededRandomElement<T>(List<T> list, int seed = -1)
+		public static T SeededRandomElement<T>(this List<T> list, int seed = -1)
 		{
 			// The value -1 means "derive a seed", so it cannot be passed as a real seed.
 			return list[SeededRandom.Range(0, list.Count, (seed == -1) ? Util.GetRandomSeed(0) : seed)];
@@ -176,9 +176,11 @@ namespace MelnoTro
 		public static void AddAbilityToList(List<Ability> list, string GUID, string name)
 		{
 			// The ability is resolved only when that other mod's sigils are present, so the list
-			// holds only real ability ids.
-			if (Plugin.NevernamedFound)
+			// holds only real ability ids. A GUID other than Nevernamed's falls back to the sigil
+			// pack that Plugin found (Plugin.ATS) when one is loaded.
+			if (GUID != "nevernamed.inscryption.sigils" && Plugin.ATSFound || Plugin.NevernamedFound)
 			{
+				if (GUID != "nevernamed.inscryption.sigils" && GUID != Plugin.ATS) GUID = Plugin.ATS;
 				list.Add(GuidManager.GetEnumValue<Ability>(GUID, name));
 			}
 		}
@@ -242,7 +244,7 @@ namespace MelnoTro
 				}
 			}
 		}
-		public static bool CheckReal(PlayableCard card, bool checkDead, bool checkHP)
+		public static bool CheckReal(this PlayableCard card, bool checkDead = true, bool checkHP = true)
 		{
 			// A card counts only while it is on the board. The Dead and Health checks are
 			// optional, so a card on the board with 0 health still passes when checkHP is false.
@@ -315,7 +317,7 @@ namespace MelnoTro
 			}
 			yield break;
 		}
-		public static IEnumerator FakeDeath(PlayableCard card, bool wasSacrifice, PlayableCard killer)
+		public static IEnumerator FakeDeath(PlayableCard card, bool wasSacrifice, PlayableCard killer = null)
 		{
 			// The card plays its hit animation and loses its shield and latch visuals. Only its
 			// own Die triggers run, with the arguments in the order wasSacrifice then killer, and
@@ -350,7 +352,7 @@ namespace MelnoTro
 			}
 			yield break;
 		}
-		public static IEnumerator AttackCard(CardSlot attacker, CardSlot victim, bool checkTargetDeath)
+		public static IEnumerator AttackCard(CardSlot attacker, CardSlot victim, bool checkTargetDeath = true)
 		{
 			bool targetAlive = true;
 			// With checkTargetDeath set, an empty slot or a dead victim cancels the attack.

@@ -1,7 +1,6 @@
 using DiskCardGame;
 using System.Collections;
 using UnityEngine;
-using static DiskCardGame.AbilityBehaviour;
 
 namespace MelnoTro
 {

@@ -100,11 +100,13 @@ namespace MelnoTroAch
             // Belberel is the only achievement registered with true for this flag. It is granted
             // through UnlockAll after CheckAll passes, not by any patch.
             Belberel = ModdedAchievementManager.New("Sauria", "Gyarouucore", "Obtained every other achievement! Good job!", true, group, MelnoTro.Util.LoadTex("SauriaAchBelberel.png")).ID;
+            // The Sauria starter decks that the Decks achievement counts conquered decks against.
+            DeckList = StarterDeckManager.AllDecks.FindAll(x => x.Info.name.Contains("DeckSauria")).ConvertAll(x => x.Info);
             // Runs right after registration, so decks tied to GainedIndominus and Raptor save
             // flags open as soon as the achievements are created.
             UnlockSecretDeck();
             // Patched last, so every ID field is set before any patch can fire.
-            MelnoTro.Plugin.Harmony.PatchAll(typeof(AchPatches));
+            MelnoTro.Plugin.Harmony.CreateClassProcessor(typeof(AchPatches)).Patch();
         }
         /// <summary>
         /// Grants the achievement only when the plugin is loaded and the caller's save flag is
@@ -171,7 +173,7 @@ namespace MelnoTroAch
             // flag is not consulted.
             if (CheckAll())
             {
-                Unlocked(AchievementsSaveMain.Belberel, Belberel);
+                Unlocked(AchievementsSaveMain.Gyarou, Belberel);
             }
         }
         public static bool CheckAll()
