@@ -4,6 +4,7 @@ using System.Collections;
 using BepInEx;
 using BepInEx.Bootstrap;
 using DiskCardGame;
+using OpponentBones;
 using UnityEngine;
 using Xunit;
 
@@ -19,16 +20,21 @@ namespace MelnoTro.Tests
         {
             if (started) return;
             started = true;
-            foreach (string guid in new[] { "cyantist.inscryption.api", "nevernamed.inscryption.opponentbones", "nevernamed.inscryption.graveyardhandler" })
+            // The three hard dependencies, and the cards and achievements plug-ins that the
+            // achievements part needs.
+            foreach (string guid in new[] { "cyantist.inscryption.api", "nevernamed.inscryption.opponentbones", "nevernamed.inscryption.graveyardhandler", "SauriaCards", "zorro.inscryption.infiniscryption.achievements" })
                 Chainloader.PluginInfos[guid] = new PluginInfo { Metadata = new BepInPlugin(guid, guid, "1.0.0") };
             new GameObject("MelnoTro").AddComponent<Plugin>();
         }
 
-        /// <summary>The plug-in started, and an empty table.</summary>
+        /// <summary>The plug-in started, an empty table, and a new run and save.</summary>
         public static void NewBattle()
         {
             Start();
             SingletonRegistry.Clear();
+            OpponentResourceManager.instance = new GameObject("OpponentBones").AddComponent<OpponentResourceManager>();
+            SaveManager.SaveFile = new SaveFile();
+            RunState.Run = new RunState();
         }
 
         public static void Run(IEnumerator routine) => MonoBehaviour.Run(routine);
