@@ -143,12 +143,11 @@ namespace DiskCardGame
             }
         }
 
+        /// <summary>Sets the card's queued space; the caller adds it to the opponent's Queue, as the game does.</summary>
         public void QueueCardForSlot(PlayableCard card, CardSlot slot, float tweenLength = 0.1f, bool doTween = true, bool setStartPosition = true)
         {
             card.SetIsOpponentCard(true);
             card.QueuedSlot = slot;
-            if (!Singleton<TurnManager>.Instance.Opponent.Queue.Contains(card))
-                Singleton<TurnManager>.Instance.Opponent.Queue.Add(card);
         }
 
         public PlayableCard GetCardQueuedForSlot(CardSlot slot) => Singleton<TurnManager>.Instance.Opponent.Queue.Find(c => c.QueuedSlot == slot);
@@ -440,6 +439,7 @@ namespace DiskCardGame
             CardSlot slot = card.slot;
             card.UnassignFromSlot();
             Singleton<BoardManager>.Instance.QueueCardForSlot(card, slot);
+            Queue.Add(card);
             yield break;
         }
 
