@@ -147,8 +147,6 @@ namespace DiskCardGame
         {
             card.SetIsOpponentCard(true);
             card.QueuedSlot = slot;
-            if (!Singleton<TurnManager>.Instance.Opponent.Queue.Contains(card))
-                Singleton<TurnManager>.Instance.Opponent.Queue.Add(card);
         }
 
         public PlayableCard GetCardQueuedForSlot(CardSlot slot) => Singleton<TurnManager>.Instance.Opponent.Queue.Find(c => c.QueuedSlot == slot);
@@ -440,6 +438,7 @@ namespace DiskCardGame
             CardSlot slot = card.slot;
             card.UnassignFromSlot();
             Singleton<BoardManager>.Instance.QueueCardForSlot(card, slot);
+            Queue.Add(card);
             yield break;
         }
 

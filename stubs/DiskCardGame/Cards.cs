@@ -360,18 +360,18 @@ namespace DiskCardGame
                 yield return Die(false, attacker);
         }
 
-        /// <summary>The card's own pre-death and death triggers, then it leaves its slot and the others hear of it.</summary>
+        /// <summary>The card's own pre-death and death triggers while it is on the board, then the others hear of it, then it leaves its slot.</summary>
         [MethodImpl(MethodImplOptions.NoInlining)]
         public IEnumerator Die(bool wasSacrifice, PlayableCard killer = null, bool playSound = true)
         {
             if (Dead) yield break;
             CardSlot deathSlot = slot;
             yield return GlobalTriggerHandler.RunOn(this, Trigger.PreDeathAnimation, wasSacrifice);
-            Dead = true;
             yield return GlobalTriggerHandler.RunOn(this, Trigger.Die, wasSacrifice, killer);
-            UnassignFromSlot();
+            Dead = true;
             bool fromCombat = Singleton<TurnManager>.Instance.CombatPhaseManager.attacking;
             yield return Singleton<GlobalTriggerHandler>.Instance.TriggerCardsOnBoard(Trigger.OtherCardDie, false, this, deathSlot, fromCombat, killer);
+            UnassignFromSlot();
             Destroy(gameObject);
         }
     }
