@@ -143,12 +143,11 @@ namespace DiskCardGame
             }
         }
 
+        /// <summary>Sets the space the card is queued for; the caller keeps the opponent's Queue list.</summary>
         public void QueueCardForSlot(PlayableCard card, CardSlot slot, float tweenLength = 0.1f, bool doTween = true, bool setStartPosition = true)
         {
             card.SetIsOpponentCard(true);
             card.QueuedSlot = slot;
-            if (!Singleton<TurnManager>.Instance.Opponent.Queue.Contains(card))
-                Singleton<TurnManager>.Instance.Opponent.Queue.Add(card);
         }
 
         public PlayableCard GetCardQueuedForSlot(CardSlot slot) => Singleton<TurnManager>.Instance.Opponent.Queue.Find(c => c.QueuedSlot == slot);
@@ -181,7 +180,7 @@ namespace DiskCardGame
         {
             foreach (PlayableCard card in Singleton<BoardManager>.Instance.CardsOnBoard)
             {
-                if (card.OnBoard && (!card.FaceDown || triggerFacedown || card.gameObject.GetComponents<IActivateWhenFacedown>().Any(r => r.ShouldTriggerWhenFaceDown(trigger, otherArgs))))
+                if (card.OnBoard && !card.Dead && (!card.FaceDown || triggerFacedown || card.gameObject.GetComponents<IActivateWhenFacedown>().Any(r => r.ShouldTriggerWhenFaceDown(trigger, otherArgs))))
                     yield return RunOn(card, trigger, otherArgs);
             }
         }
@@ -198,7 +197,7 @@ namespace DiskCardGame
         {
             foreach (PlayableCard card in Singleton<BoardManager>.Instance.CardsOnBoard)
             {
-                if (!card.OnBoard) continue;
+                if (!card.OnBoard || card.Dead) continue;
                 foreach (T receiver in card.TriggerHandler.Receivers.OfType<T>())
                 {
                     if (responds(receiver))
@@ -440,6 +439,7 @@ namespace DiskCardGame
             CardSlot slot = card.slot;
             card.UnassignFromSlot();
             Singleton<BoardManager>.Instance.QueueCardForSlot(card, slot);
+            Queue.Add(card);
             yield break;
         }
 

@@ -226,7 +226,8 @@ namespace DiskCardGame
         public bool OpponentCard { get; private set; }
         public bool FaceDown { get; private set; }
         public bool Dead { get; private set; }
-        public bool OnBoard => slot != null && !Dead;
+        /// <summary>In a space; a dying card is still there, Dead, until its death triggers have run.</summary>
+        public bool OnBoard => slot != null;
         public bool InOpponentQueue => Singleton<TurnManager>.Instance.Opponent.Queue.Contains(this);
         public CardSlot QueuedSlot { get; set; }
         public CardTriggerHandler TriggerHandler => GetComponent<CardTriggerHandler>();

@@ -264,12 +264,13 @@ namespace DiskCardGame
 
     public class CardMergeSequencer : ManagedBehaviour
     {
-        public ParticleSystem transformParticles;
+        public ParticleSystem transformParticles = new GameObject("TransformParticles").AddComponent<ParticleSystem>();
     }
 
     public class DuplicateMergeSequencer : ManagedBehaviour
     {
-        public ParticleSystem bloodParticles1, bloodParticles2;
+        public ParticleSystem bloodParticles1 = new GameObject("BloodParticles1").AddComponent<ParticleSystem>(),
+            bloodParticles2 = new GameObject("BloodParticles2").AddComponent<ParticleSystem>();
     }
 
     public class SpecialNodeHandler : Singleton<SpecialNodeHandler>

@@ -1,6 +1,7 @@
 // Stand-in for the Unity engine (UnityEngine.*): a plain host with no graphics, sound, camera or
 // physics. Objects, components and coroutines work in memory: AddComponent calls Awake as Unity
 // does, and StartCoroutine runs a coroutine to its end at once, nested enumerators depth-first.
+// Destroy takes effect when the outermost running coroutine ends, as Unity's does at the frame's end.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -13,18 +14,27 @@ namespace UnityEngine
     {
         public string name { get; set; }
         internal bool destroyed;
+        static readonly List<Object> dueAtFrameEnd = new List<Object>();
 
         public static implicit operator bool(Object exists) => !ReferenceEquals(exists, null) && !exists.destroyed;
 
         public static void Destroy(Object obj)
         {
             if (ReferenceEquals(obj, null)) return;
+            if (MonoBehaviour.running > 0) { dueAtFrameEnd.Add(obj); return; }
             obj.destroyed = true;
             if (obj is GameObject go) go.components.ForEach(c => c.destroyed = true);
             if (obj is Component c2 && c2.gameObject != null) c2.gameObject.components.Remove(c2);
         }
 
         public static void Destroy(Object obj, float t) => Destroy(obj);
+
+        internal static void EndFrame()
+        {
+            Object[] due = dueAtFrameEnd.ToArray();
+            dueAtFrameEnd.Clear();
+            Array.ForEach(due, Destroy);
+        }
 
         public static T Instantiate<T>(T original) where T : Object
         {
@@ -67,6 +77,15 @@ namespace UnityEngine
 
         /// <summary>Runs a coroutine to its end, stepping into nested enumerators first.</summary>
         public static void Run(IEnumerator routine)
+        {
+            running++;
+            try { RunSteps(routine); }
+            finally { if (--running == 0) EndFrame(); }
+        }
+
+        internal static int running;
+
+        static void RunSteps(IEnumerator routine)
         {
             var stack = new Stack<IEnumerator>();
             stack.Push(routine);
