@@ -23,3 +23,5 @@ Console.WriteLine($"Stat icons: {string.Join(", ", StatIconManager.AllStatIcons.
 Console.WriteLine("Cards:");
 foreach (CardInfo card in CardManager.AllCardsCopy)
     Console.WriteLine($"  {card.name} \"{card.displayedName}\" {card.baseAttack}/{card.baseHealth} [{string.Join(", ", card.abilities.Select(a => AbilitiesUtil.GetInfo(a)?.rulebookName ?? a.ToString()))}]");
+Console.WriteLine($"Achievements: {Infiniscryption.Achievements.ModdedAchievementManager.Achievements.Count}");
+Console.WriteLine($"Patched: {string.Join(", ", HarmonyLib.Harmony.GetAllPatchedMethods().Select(m => $"{m.DeclaringType.Name}.{m.Name}"))}");

@@ -1,6 +1,7 @@
 // Stand-in for the Unity engine (UnityEngine.*): a plain host with no graphics, sound, camera or
 // physics. Objects, components and coroutines work in memory: AddComponent calls Awake as Unity
-// does, and StartCoroutine runs a coroutine to its end at once, nested enumerators depth-first.
+// does, and StartCoroutine runs a coroutine to its end at once, nested enumerators depth-first
+// (one still polling after 1000 waits is left there).
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -61,12 +62,16 @@ namespace UnityEngine
     {
         public Coroutine StartCoroutine(IEnumerator routine)
         {
-            Run(routine);
+            Run(routine, 1000);
             return new Coroutine();
         }
 
-        /// <summary>Runs a coroutine to its end, stepping into nested enumerators first.</summary>
-        public static void Run(IEnumerator routine)
+        /// <summary>
+        /// Runs a coroutine to its end, stepping into nested enumerators first. One still waiting
+        /// after maxWaits waits (a loop that polls the board, which Unity runs on over later
+        /// frames) is left there.
+        /// </summary>
+        public static void Run(IEnumerator routine, int maxWaits = int.MaxValue)
         {
             var stack = new Stack<IEnumerator>();
             stack.Push(routine);
@@ -76,6 +81,7 @@ namespace UnityEngine
                 if (top.MoveNext())
                 {
                     if (top.Current is IEnumerator inner) stack.Push(inner);
+                    else if (--maxWaits < 0) return;
                 }
                 else stack.Pop();
             }
