@@ -1,6 +1,7 @@
 // Stand-in for the Unity engine (UnityEngine.*): a plain host with no graphics, sound, camera or
 // physics. Objects, components and coroutines work in memory: AddComponent calls Awake as Unity
-// does, and StartCoroutine runs a coroutine to its end at once, nested enumerators depth-first.
+// does, and StartCoroutine runs a coroutine to its end at once, nested enumerators depth-first
+// (one still polling after 1000 waits is left there).
 // Destroy takes effect when the outermost running coroutine ends, as Unity's does at the frame's end.
 using System;
 using System.Collections;
@@ -71,21 +72,25 @@ namespace UnityEngine
     {
         public Coroutine StartCoroutine(IEnumerator routine)
         {
-            Run(routine);
+            Run(routine, 1000);
             return new Coroutine();
         }
 
-        /// <summary>Runs a coroutine to its end, stepping into nested enumerators first.</summary>
-        public static void Run(IEnumerator routine)
+        /// <summary>
+        /// Runs a coroutine to its end, stepping into nested enumerators first. One still waiting
+        /// after maxWaits waits (a loop that polls the board, which Unity runs on over later
+        /// frames) is left there.
+        /// </summary>
+        public static void Run(IEnumerator routine, int maxWaits = int.MaxValue)
         {
             running++;
-            try { RunSteps(routine); }
+            try { RunSteps(routine, maxWaits); }
             finally { if (--running == 0) EndFrame(); }
         }
 
         internal static int running;
 
-        static void RunSteps(IEnumerator routine)
+        static void RunSteps(IEnumerator routine, int maxWaits)
         {
             var stack = new Stack<IEnumerator>();
             stack.Push(routine);
@@ -95,6 +100,7 @@ namespace UnityEngine
                 if (top.MoveNext())
                 {
                     if (top.Current is IEnumerator inner) stack.Push(inner);
+                    else if (--maxWaits < 0) return;
                 }
                 else stack.Pop();
             }
