@@ -51,15 +51,16 @@ namespace MelnoTro
                 }
 
                 yield return base.PreSuccessfulTriggerSequence();
+                CardInfo oldInfo = Card.Info;
                 yield return base.Card.TransformIntoCard(transformationInfo);
                 Singleton<ResourcesManager>.Instance.ForceGemsUpdate();
                 // The deck swap only happens when the permanent property is set and this exact
                 // CardInfo is in the run deck; other copies stay unchanged.
-                if (Card.Info.GetExtendedProperty("SauriaTransformPermanent") != null && RunState.Run.playerDeck.Cards.Contains(Card.Info))
+                if (oldInfo.GetExtendedProperty("SauriaTransformPermanent") != null && RunState.Run.playerDeck.Cards.Contains(oldInfo))
                 {
                     // The target is added before the current card is removed.
                     RunState.Run.playerDeck.AddCard(transformationInfo);
-                    RunState.Run.playerDeck.RemoveCard(Card.Info);
+                    RunState.Run.playerDeck.RemoveCard(oldInfo);
                 }
             }
             else

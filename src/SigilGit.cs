@@ -170,14 +170,15 @@ public class ChangeForm : ActivatedAbilityBehaviour
                 info.Mods.Add(newMod);
             }
             yield return PreSuccessfulTriggerSequence();
+            CardInfo oldInfo = Card.Info;
             yield return Card.TransformIntoCard(info, null, null);
             Singleton<ResourcesManager>.Instance.ForceGemsUpdate();
             // With the permanent property set, and only when this exact card info is in the deck,
             // the deck entry is replaced by the new form.
-            if (InscryptionAPI.Card.CardExtensions.GetExtendedProperty(Card.Info, "SauriaTransformPermanent") != null && RunState.Run.playerDeck.Cards.Contains(Card.Info))
+            if (InscryptionAPI.Card.CardExtensions.GetExtendedProperty(oldInfo, "SauriaTransformPermanent") != null && RunState.Run.playerDeck.Cards.Contains(oldInfo))
             {
                 RunState.Run.playerDeck.AddCard(info);
-                RunState.Run.playerDeck.RemoveCard(Card.Info);
+                RunState.Run.playerDeck.RemoveCard(oldInfo);
             }
             info = null;
         }

@@ -1,0 +1,135 @@
+// Activated sigils, the player's choices and the card appearances, each fired as the stand-in game
+// fires it: a click on the sigil (bones paid, CanActivate asked, Activate run), the player's picks
+// queued as clicks, and the opponent's upkeep.
+using System.Collections.Generic;
+using System.Linq;
+using DiskCardGame;
+using InscryptionAPI.Card;
+using InscryptionAPI.Dialogue;
+using OpponentBones;
+using Xunit;
+
+namespace MelnoTro.Tests
+{
+    public class ActivatedTests
+    {
+        static BoardManager Board => Singleton<BoardManager>.Instance;
+        static int Bones => Singleton<ResourcesManager>.Instance.PlayerBones;
+        static CardSlot P(int i) => Board.playerSlots[i];
+        static CardSlot O(int i) => Board.opponentSlots[i];
+
+        static CardInfo Info(int attack, int health, params Ability[] abilities) =>
+            new CardInfo { name = "c", baseAttack = attack, baseHealth = health, abilities = abilities.ToList() };
+
+        static PlayableCard Put(CardSlot slot, int attack, int health, params Ability[] abilities) => Game.Place(Info(attack, health, abilities), slot.Index, slot.IsPlayerSlot);
+
+        static void AddBones(int n) => Game.Run(Singleton<ResourcesManager>.Instance.AddBones(n));
+
+        /// <summary>The player clicks the sigil, then the spaces, in order.</summary>
+        static void Activate(PlayableCard card, params CardSlot[] picks)
+        {
+            foreach (CardSlot pick in picks) Board.Picks.Enqueue(pick);
+            Game.Run(card.GetComponent<ActivatedAbilityBehaviour>().OnActivatedAbility());
+        }
+
+        static void OpponentTurn() => Game.Run(Singleton<TurnManager>.Instance.OpponentTurn());
+
+        [Fact]
+        public void BlessingPaysFourBonesToHealItselfAndNeighboursUnderTen()
+        {
+            Game.NewBattle();
+            PlayableCard left = Put(P(0), 1, 3), bearer = Put(P(1), 1, 9, Blessing.ability), right = Put(P(2), 1, 10), enemy = Put(O(1), 1, 3);
+            AddBones(5);
+            Activate(bearer);
+            Assert.Equal((1, 4, 10, 10, 3), (Bones, left.Health, bearer.Health, right.Health, enemy.Health));
+        }
+
+        [Fact]
+        public void BoneOfferingBuysAnEnemyForItsPriceAndTheOpponentBuysTheStrongestAffordable()
+        {
+            Game.NewBattle();
+            CardInfo priced = CardManager.Add("Act", new CardInfo { name = "Priced", baseHealth = 2, cost = 1, bonesCost = 1 });
+            try
+            {
+                PlayableCard bearer = Put(P(0), 0, 1, BoneOffering.ability);
+                Game.Place(priced.name, 0, false);
+                Game.Place(new CardInfo { name = "Rock", baseHealth = 2, cost = 1, traits = { Trait.Terrain } }, 1, false);
+                AddBones(5);
+                Activate(bearer, O(1));                   // a Terrain card is no valid pick
+                Assert.Equal((5, 0), (Bones, Singleton<PlayerHand>.Instance.CardsInHand.Count));
+                Activate(bearer, O(0));                   // 1 Blood and 1 Bone cost 4 Bones
+                Assert.Equal((1, null, "Act_Priced"), (Bones, O(0).Card, Singleton<PlayerHand>.Instance.CardsInHand.Single().Info.name));
+            }
+            finally { ScriptableObjectLoader<CardInfo>.AllData.Remove(priced); }
+
+            Game.NewBattle();
+            Put(O(0), 0, 1, BoneOffering.ability);
+            Put(O(1), 0, 1);
+            Put(O(2), 0, 1);
+            Game.Place(new CardInfo { name = "Strong", baseAttack = 3, baseHealth = 1, bonesCost = 2 }, 0);
+            Game.Place(new CardInfo { name = "Weak", baseAttack = 1, baseHealth = 1, cost = 1 }, 1);
+            Game.Place(new CardInfo { name = "Dear", baseAttack = 5, baseHealth = 5, cost = 2 }, 2);
+            OpponentResourceManager.instance.OpponentBones = 5;
+            OpponentTurn();                               // buys Strong (2) into the free space
+            Assert.Equal((3, null, "Strong", true), (OpponentResourceManager.instance.OpponentBones, P(0).Card, O(3).Card.Info.name, O(3).Card.OpponentCard));
+            OpponentTurn();                               // buys Weak (3) into the queue: no space is free
+            Assert.Equal((0, null, "Weak"), (OpponentResourceManager.instance.OpponentBones, P(1).Card, Singleton<TurnManager>.Instance.Opponent.Queue.Distinct().Single().Info.name));
+            Assert.Equal("Dear", P(2).Card.Info.name);
+        }
+
+        [Fact]
+        public void CatapultPaysOneBoneToThrowAnotherOwnCardIntoAnEmptySpaceOnEitherSide()
+        {
+            Game.NewBattle();
+            PlayableCard bearer = Put(P(0), 1, 1, Catapult.ability), thrown = Put(P(1), 1, 1);
+            Put(O(2), 1, 1);
+            AddBones(2);
+            // An enemy is no card to throw and an occupied space no landing: both picks are passed over.
+            Activate(bearer, O(2), P(1), P(0), O(3));
+            Assert.Equal((1, null, O(3), true), (Bones, P(1).Card, thrown.Slot, thrown.OpponentCard));
+        }
+
+        [Fact]
+        public void GreaterCatapultHitsABlockerWithThisCardsPowerThenLandsOppositeOrInItsPlace()
+        {
+            Game.NewBattle();
+            PlayableCard bearer = Put(P(0), 2, 1, GreaterCatapult.ability), thrown = Put(P(1), 1, 1), blocker = Put(O(2), 0, 3);
+            AddBones(6);
+            Activate(bearer, P(1), P(0), O(2));          // the blocker survives: the card lands opposite it
+            Assert.Equal((3, 1, P(2), false), (Bones, blocker.Health, thrown.Slot, thrown.OpponentCard));
+            Activate(bearer, P(2), O(2));                 // the blocker dies: the card takes its space
+            Assert.Equal((0, true, O(2), true), (Bones, blocker.Dead, thrown.Slot, thrown.OpponentCard));
+        }
+
+        [Fact]
+        public void ChangeFormAndBoneShifterTransformOrToggleTheirForm()
+        {
+            Game.NewBattle();
+            AddBones(5);
+            // A permanent change into the named form carries the copyable mods and swaps the deck entry.
+            foreach (Ability sigil in new[] { ChangeForm.ability, ChangeFormB.ability })
+            {
+                CardInfo info = Info(1, 1, sigil).SetExtendedProperty("CustomTransformerTransformation", "Belvavo_Ice").SetExtendedProperty("SauriaTransformPermanent", true);
+                info.mods.Add(new CardModificationInfo(2, 0));
+                RunState.Run.playerDeck.AddCard(info);
+                PlayableCard card = Game.Place(info, sigil == ChangeForm.ability ? 0 : 1);
+                Activate(card);
+                Assert.Equal(("Belvavo_Ice", 2, 2), (card.Info.name, card.Attack, card.Health));
+                Assert.Equal(card.Info, RunState.Run.playerDeck.Cards.Last());
+                Assert.DoesNotContain(info, RunState.Run.playerDeck.Cards);
+            }
+            Assert.Equal(2, Bones);
+
+            PlayableCard toggled = Put(P(2), 1, 1, ChangeForm.ability), boneShifter = Put(P(3), 1, 1, ChangeFormB.ability);
+            Activate(toggled);
+            Assert.Equal((2, 3), (toggled.Attack, toggled.Health));
+            Activate(toggled);
+            Assert.Equal((1, 1), (toggled.Attack, toggled.Health));
+            Activate(boneShifter);                        // 3 Bones are needed
+            Assert.Equal((2, 1), (Bones, boneShifter.Health));
+            AddBones(1);
+            Activate(boneShifter);
+            Assert.Equal((0, 2, 3), (Bones, boneShifter.Attack, boneShifter.Health));
+        }
+    }
+}
