@@ -56,7 +56,7 @@ namespace MelnoTro.Tests
                 Game.Place(new CardInfo { name = "Rock", baseHealth = 2, cost = 1, traits = { Trait.Terrain } }, 1, false);
                 AddBones(5);
                 Activate(bearer, O(1));                   // a Terrain card is no valid pick
-                Assert.Equal((5, 0), (Bones, Singleton<PlayerHand>.Instance.CardsInHand.Count));
+                Assert.Equal((5, 0, "Rock"), (Bones, Singleton<PlayerHand>.Instance.CardsInHand.Count, O(1).Card.Info.name));
                 Activate(bearer, O(0));                   // 1 Blood and 1 Bone cost 4 Bones
                 Assert.Equal((1, null, "Act_Priced"), (Bones, O(0).Card, Singleton<PlayerHand>.Instance.CardsInHand.Single().Info.name));
             }
@@ -130,6 +130,106 @@ namespace MelnoTro.Tests
             AddBones(1);
             Activate(boneShifter);
             Assert.Equal((0, 2, 3), (Bones, boneShifter.Attack, boneShifter.Health));
+        }
+
+        [Fact]
+        public void MovementCommandMovesOncePerTurnAndTheOpponentFacesAnOpenLane()
+        {
+            Game.NewBattle();
+            PlayableCard bearer = Put(P(0), 0, 1, MovementCommand.ability);
+            Put(P(1), 0, 1);
+            Activate(bearer, P(1), O(2), P(2));           // an occupied space and an enemy space are passed over
+            Assert.Equal(P(2), bearer.Slot);
+            Activate(bearer, P(3));                       // once a turn: the choice is not even offered
+            Assert.Equal((P(2), 1), (bearer.Slot, Board.Picks.Count));
+            Game.Run(Singleton<TurnManager>.Instance.PlayerTurn());
+            Activate(bearer);                             // next turn the waiting click is taken
+            Assert.Equal(P(3), bearer.Slot);
+
+            Game.NewBattle();
+            PlayableCard enemy = Put(O(0), 1, 1, MovementCommand.ability);
+            Put(P(1), 0, 1);
+            Put(P(2), 0, 1);
+            OpponentTurn();                               // the one open lane is the fourth
+            Assert.Equal(O(3), enemy.Slot);
+        }
+
+        [Fact]
+        public void QuakePaysFourBonesToHitEveryEnemyOnceThenLosesTheSigil()
+        {
+            Game.NewBattle();
+            PlayableCard bearer = Put(P(0), 0, 1, Quake.ability), ally = Put(P(1), 0, 2), tough = Put(O(0), 0, 2), weak = Put(O(1), 0, 1);
+            AddBones(5);
+            Activate(bearer);
+            Assert.Equal((1, 2, 1, true, false), (Bones, ally.Health, tough.Health, weak.Dead, bearer.HasAbility(Quake.ability)));
+            Assert.Equal("sauria_quake", AudioController.Instance.Played.Last());
+
+            Game.NewBattle();
+            PlayableCard enemy = Put(O(0), 0, 1, Quake.ability), first = Put(P(0), 0, 2), second = Put(P(1), 0, 2);
+            OpponentResourceManager.instance.OpponentBones = 5;
+            OpponentTurn();
+            Assert.Equal((1, 1, 1, false), (OpponentResourceManager.instance.OpponentBones, first.Health, second.Health, enemy.HasAbility(Quake.ability)));
+        }
+
+        [Fact]
+        public void ServedDinnerFeedsItsStatsToThePickedCardOrToItsKillerOrSacrificer()
+        {
+            Game.NewBattle();
+            PlayableCard dinner = Put(P(0), 2, 3, ServedDinner.ability), fed = Put(P(1), 1, 1);
+            Activate(dinner, P(0), P(3), P(1));           // itself and an empty space are no valid picks
+            Assert.Equal((true, 3, 4), (dinner.Dead, fed.Attack, fed.Health));
+
+            PlayableCard killed = Put(P(2), 2, 3, ServedDinner.ability), killer = Put(O(2), 3, 3);
+            OpponentTurn();                               // killed in combat: the killer gets its Power and printed Health
+            Assert.Equal((true, 5, 6), (killed.Dead, killer.Attack, killer.Health));
+
+            PlayableCard tyrant = Put(P(0), 1, 1, Tyranny.ability), sacrificed = Put(P(2), 2, 2, ServedDinner.ability);
+            Board.Picks.Enqueue(P(1));
+            Board.Picks.Enqueue(P(2));
+            Game.Run(tyrant.GetComponent<Tyranny>().OnActivatedAbility());
+            Assert.Equal((true, 4, 4), (sacrificed.Dead, tyrant.Attack, tyrant.Health));
+
+            Game.NewBattle();
+            PlayableCard enemy = Put(O(0), 1, 1, ServedDinner.ability), ally = Put(O(1), 2, 2);
+            OpponentTurn();                               // the opponent feeds an ally that hits harder
+            Assert.Equal((true, 3, 3), (enemy.Dead, ally.Attack, ally.Health));
+        }
+
+        [Fact]
+        public void TyrannySacrificesTwoToRaiseItselfAndNeighboursThenLosesTheSigil()
+        {
+            Game.NewBattle();
+            PlayableCard left = Put(P(0), 1, 1), bearer = Put(P(1), 1, 1, Tyranny.ability), first = Put(P(2), 1, 1), second = Put(P(3), 1, 1), enemy = Put(O(1), 1, 1);
+            foreach (CardSlot pick in new[] { O(1), P(2), P(3) }) Board.Picks.Enqueue(pick);   // an enemy is no sacrifice
+            Game.Run(bearer.GetComponent<Tyranny>().OnActivatedAbility());
+            Assert.Equal((true, true, false), (first.Dead, second.Dead, bearer.HasAbility(Tyranny.ability)));
+            Assert.Equal((2, 2, 2, 2, 1), (bearer.Attack, bearer.Health, left.Attack, left.Health, enemy.Health));
+        }
+
+        [Fact]
+        public void AppearancesSetThePortraitGlowAndStatsEmission()
+        {
+            Game.NewBattle();
+            var colours = GameColors.Instance;
+            foreach (var (appearance, slot, glow, colour) in new[] { (PurpleEmApp.Purple, 0, true, colours.lightPurple), (PurpleEm2App.Purple, 1, false, colours.lightPurple), (RedEmApp.Red, 2, false, colours.glowRed) })
+            {
+                CardInfo info = Info(1, 1);
+                info.appearanceBehaviour.Add(appearance);
+                PlayableCard card = Game.Place(info, slot);
+                Assert.Equal((glow, colour), (card.RenderInfo.forceEmissivePortrait, card.StatsLayer.emissionColor));
+            }
+        }
+
+        [Fact]
+        public void MicroRegistersItsLearnedDialogueWhichPlaysOnce()
+        {
+            Game.NewBattle();
+            var dialogue = DialogueManager.CustomDialogue.Single(d => d.DialogueEvent.id == "SauriaMicroLearned");
+            Assert.Equal(("Belvavo", "Complete and total extermination is the only reasonable response."), (dialogue.PluginGUID, dialogue.DialogueEvent.mainLines.Single().text));
+            bool playedBefore = DialogueEventsData.EventIsPlayed("SauriaMicroLearned");
+            Game.Run(DialogueEventGenerator.PlayDialogueEvent("SauriaMicroLearned"));
+            Game.Run(DialogueEventGenerator.PlayDialogueEvent("SauriaMicroLearned"));
+            Assert.Equal(playedBefore ? 0 : 1, Singleton<TextDisplayer>.Instance.Shown.Count(id => id == "SauriaMicroLearned"));
         }
     }
 }

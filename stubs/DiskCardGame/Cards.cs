@@ -360,7 +360,7 @@ namespace DiskCardGame
                 yield return Die(false, attacker);
         }
 
-        /// <summary>The card's own pre-death and death triggers, then it leaves its slot and the others hear of it.</summary>
+        /// <summary>The card's own pre-death and death triggers, then it leaves its slot and the others hear of it; the object goes when the stack is clear.</summary>
         [MethodImpl(MethodImplOptions.NoInlining)]
         public IEnumerator Die(bool wasSacrifice, PlayableCard killer = null, bool playSound = true)
         {
@@ -372,7 +372,7 @@ namespace DiskCardGame
             UnassignFromSlot();
             bool fromCombat = Singleton<TurnManager>.Instance.CombatPhaseManager.attacking;
             yield return Singleton<GlobalTriggerHandler>.Instance.TriggerCardsOnBoard(Trigger.OtherCardDie, false, this, deathSlot, fromCombat, killer);
-            Destroy(gameObject);
+            Destroy(gameObject, 0.5f);
         }
     }
 

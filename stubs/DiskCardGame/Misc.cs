@@ -269,7 +269,8 @@ namespace DiskCardGame
 
     public class DuplicateMergeSequencer : ManagedBehaviour
     {
-        public ParticleSystem bloodParticles1, bloodParticles2;
+        public ParticleSystem bloodParticles1 = new GameObject("BloodParticles1").AddComponent<ParticleSystem>();
+        public ParticleSystem bloodParticles2 = new GameObject("BloodParticles2").AddComponent<ParticleSystem>();
     }
 
     public class SpecialNodeHandler : Singleton<SpecialNodeHandler>

@@ -1,6 +1,7 @@
 // Stand-in for the Unity engine (UnityEngine.*): a plain host with no graphics, sound, camera or
 // physics. Objects, components and coroutines work in memory: AddComponent calls Awake as Unity
-// does, and StartCoroutine runs a coroutine to its end at once, nested enumerators depth-first.
+// does, StartCoroutine runs a coroutine to its end at once, nested enumerators depth-first, and a
+// timed Destroy waits until the outermost coroutine has ended.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -24,7 +25,12 @@ namespace UnityEngine
             if (obj is Component c2 && c2.gameObject != null) c2.gameObject.components.Remove(c2);
         }
 
-        public static void Destroy(Object obj, float t) => Destroy(obj);
+        /// <summary>A timed destroy happens once the outermost running coroutine has ended, as after a frame.</summary>
+        public static void Destroy(Object obj, float t)
+        {
+            if (MonoBehaviour.running > 0) MonoBehaviour.later.Add(obj);
+            else Destroy(obj);
+        }
 
         public static T Instantiate<T>(T original) where T : Object
         {
@@ -70,16 +76,27 @@ namespace UnityEngine
         {
             var stack = new Stack<IEnumerator>();
             stack.Push(routine);
-            while (stack.Count > 0)
+            running++;
+            try
             {
-                IEnumerator top = stack.Peek();
-                if (top.MoveNext())
+                while (stack.Count > 0)
                 {
-                    if (top.Current is IEnumerator inner) stack.Push(inner);
+                    IEnumerator top = stack.Peek();
+                    if (top.MoveNext())
+                    {
+                        if (top.Current is IEnumerator inner) stack.Push(inner);
+                    }
+                    else stack.Pop();
                 }
-                else stack.Pop();
+            }
+            finally
+            {
+                if (--running == 0) { later.ForEach(Destroy); later.Clear(); }
             }
         }
+
+        internal static int running;
+        internal static readonly List<Object> later = new List<Object>();
     }
 
     public class Transform : Component
