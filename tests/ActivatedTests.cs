@@ -221,15 +221,19 @@ namespace MelnoTro.Tests
         }
 
         [Fact]
-        public void MicroRegistersItsLearnedDialogueWhichPlaysOnce()
+        public void MicroLearnedDialogueIsRegisteredAndPlaysOnceWhenGreaterGrudgeBearerTurnsIntoMicro()
         {
             Game.NewBattle();
             var dialogue = DialogueManager.CustomDialogue.Single(d => d.DialogueEvent.id == "SauriaMicroLearned");
             Assert.Equal(("Belvavo", "Complete and total extermination is the only reasonable response."), (dialogue.PluginGUID, dialogue.DialogueEvent.mainLines.Single().text));
-            bool playedBefore = DialogueEventsData.EventIsPlayed("SauriaMicroLearned");
-            Game.Run(DialogueEventGenerator.PlayDialogueEvent("SauriaMicroLearned"));
-            Game.Run(DialogueEventGenerator.PlayDialogueEvent("SauriaMicroLearned"));
-            Assert.Equal(playedBefore ? 0 : 1, Singleton<TextDisplayer>.Instance.Shown.Count(id => id == "SauriaMicroLearned"));
+            if (CardLoader.GetCardByName("Sauria_Micro3") == null)
+                CardManager.Add("Sauria", new CardInfo { name = "Micro3", baseAttack = 1, baseHealth = 9, abilities = { GreaterGrudgeBearer.ability } });
+            PlayableCard micro = Game.Place(new CardInfo { name = "Sauria_Micro2", baseAttack = 1, baseHealth = 9, abilities = { GreaterGrudgeBearer.ability } }, 0);
+            for (int i = 0; i < 4; i++) Put(O(i), 0, 5, GrudgeTarget.ability);
+            Game.Run(Singleton<TurnManager>.Instance.PlayerTurn());
+            Game.Run(Singleton<TurnManager>.Instance.PlayerTurn());
+            Assert.Equal("Sauria_Micro3", micro.Info.name);
+            Assert.Equal(1, Singleton<TextDisplayer>.Instance.Shown.Count(id => id == "SauriaMicroLearned"));
         }
     }
 }

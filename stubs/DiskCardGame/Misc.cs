@@ -12,6 +12,7 @@ namespace DiskCardGame
     public class SaveFile
     {
         public List<Achievement> unlockedAchievements = new List<Achievement>();
+        public List<string> playedDialogueEvents = new List<string>();
         public int randomSeed;
         public bool IsPart2 { get; set; }
         public static bool IsAscension { get; set; }
@@ -142,7 +143,7 @@ namespace DiskCardGame
 
     public static class DialogueEventsData
     {
-        internal static readonly List<string> played = new List<string>();
+        internal static List<string> played => SaveManager.SaveFile.playedDialogueEvents;
         public static bool EventIsPlayed(string eventId) => played.Contains(eventId);
     }
 
