@@ -73,7 +73,7 @@ namespace MelnoTro.Tests
             OpponentTurn();                               // buys Strong (2) into the free space
             Assert.Equal((3, null, "Strong", true), (OpponentResourceManager.instance.OpponentBones, P(0).Card, O(3).Card.Info.name, O(3).Card.OpponentCard));
             OpponentTurn();                               // buys Weak (3) into the queue: no space is free
-            Assert.Equal((0, null, "Weak"), (OpponentResourceManager.instance.OpponentBones, P(1).Card, Singleton<TurnManager>.Instance.Opponent.Queue.Distinct().Single().Info.name));
+            Assert.Equal((0, null, "Weak"), (OpponentResourceManager.instance.OpponentBones, P(1).Card, Singleton<TurnManager>.Instance.Opponent.Queue.Single().Info.name));
             Assert.Equal("Dear", P(2).Card.Info.name);
         }
 
