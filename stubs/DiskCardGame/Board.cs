@@ -180,7 +180,7 @@ namespace DiskCardGame
         {
             foreach (PlayableCard card in Singleton<BoardManager>.Instance.CardsOnBoard)
             {
-                if (card.OnBoard && !card.Dead && (!card.FaceDown || triggerFacedown || card.gameObject.GetComponents<IActivateWhenFacedown>().Any(r => r.ShouldTriggerWhenFaceDown(trigger, otherArgs))))
+                if (card.OnBoard && !card.Dead && (!card.FaceDown || triggerFacedown || card.GetComponents<IActivateWhenFacedown>().Any(r => r.ShouldTriggerWhenFaceDown(trigger, otherArgs))))
                     yield return RunOn(card, trigger, otherArgs);
             }
         }

@@ -263,8 +263,6 @@ namespace DiskCardGame
             }
         }
 
-        Component GetComponent(Type type) => gameObject.GetComponent(type);
-
         /// <summary>Gives the card one behaviour per sigil and special ability it has, as the game does.</summary>
         internal void UpdateBehaviours()
         {
@@ -281,8 +279,6 @@ namespace DiskCardGame
                     gameObject.AddComponent(type);
             }
         }
-
-        T[] GetComponents<T>() => gameObject.GetComponents<T>();
 
         /// <summary>Every sigil the card has now, from its info, its mods and its temporary mods, less the negated ones.</summary>
         internal List<Ability> AllAbilities()
@@ -385,7 +381,7 @@ namespace DiskCardGame
             get
             {
                 var card = GetComponent<PlayableCard>();
-                return gameObject.GetComponents<TriggerReceiver>()
+                return GetComponents<TriggerReceiver>()
                     .Where(r => !(r is AbilityBehaviour a) || card == null || card.HasAbility(a.Ability))
                     .OrderByDescending(r => r.Priority).ToList();
             }
