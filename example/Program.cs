@@ -21,7 +21,7 @@ Console.WriteLine($"Special abilities: {string.Join(", ", SpecialTriggeredAbilit
 Console.WriteLine($"Appearances: {string.Join(", ", CardAppearanceBehaviourManager.AllAppearances.Select(x => x.Name))}");
 Console.WriteLine($"Stat icons: {string.Join(", ", StatIconManager.AllStatIcons.Select(x => x.Info.rulebookName))}");
 Console.WriteLine("Cards:");
-foreach (CardInfo card in CardManager.AllCardsCopy)
+foreach (CardInfo card in CardManager.AllCardsCopy.Where(c => c.name.StartsWith("Belvavo_")))
     Console.WriteLine($"  {card.name} \"{card.displayedName}\" {card.baseAttack}/{card.baseHealth} [{string.Join(", ", card.abilities.Select(a => AbilitiesUtil.GetInfo(a)?.rulebookName ?? a.ToString()))}]");
 Console.WriteLine($"Achievements: {Infiniscryption.Achievements.ModdedAchievementManager.Achievements.Count}");
 Console.WriteLine($"Patched: {string.Join(", ", HarmonyLib.Harmony.GetAllPatchedMethods().Select(m => $"{m.DeclaringType.Name}.{m.Name}"))}");

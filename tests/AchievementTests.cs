@@ -215,6 +215,7 @@ namespace MelnoTro.Tests
             AudioController audio = AudioController.Instance;
             string[] clips = { "belvavo_blizzard", "sauria_quake", "sauria_middle_loop" };
             Assert.Equal(clips, audio.SFX.Select(c => c.name));
+            Assert.All(audio.SFX, c => Assert.Equal((1, 8000), (c.channels, c.frequency)));   // read from the silent placeholder files
             typeof(AudioController).GetMethod("Awake", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(audio, null);
             Assert.Equal(clips, audio.SFX.Select(c => c.name));
 

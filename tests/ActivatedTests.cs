@@ -7,6 +7,7 @@ using DiskCardGame;
 using InscryptionAPI.Card;
 using InscryptionAPI.Dialogue;
 using OpponentBones;
+using UnityEngine;
 using Xunit;
 
 namespace MelnoTro.Tests
@@ -163,6 +164,9 @@ namespace MelnoTro.Tests
             Activate(bearer);
             Assert.Equal((1, 2, 1, true, false), (Bones, ally.Health, tough.Health, weak.Dead, bearer.HasAbility(Quake.ability)));
             Assert.Equal("sauria_quake", AudioController.Instance.Played.Last());
+            AddBones(4);
+            Activate(bearer);                             // a used-up sigil can't be clicked
+            Assert.Equal((5, 1), (Bones, tough.Health));
 
             Game.NewBattle();
             PlayableCard enemy = Put(O(0), 0, 1, Quake.ability), first = Put(P(0), 0, 2), second = Put(P(1), 0, 2);
@@ -204,6 +208,10 @@ namespace MelnoTro.Tests
             Game.Run(bearer.GetComponent<Tyranny>().OnActivatedAbility());
             Assert.Equal((true, true, false), (first.Dead, second.Dead, bearer.HasAbility(Tyranny.ability)));
             Assert.Equal((2, 2, 2, 2, 1), (bearer.Attack, bearer.Health, left.Attack, left.Health, enemy.Health));
+            PlayableCard third = Put(P(2), 1, 1), fourth = Put(P(3), 1, 1);
+            foreach (CardSlot pick in new[] { P(2), P(3) }) Board.Picks.Enqueue(pick);
+            Game.Run(bearer.GetComponent<Tyranny>().OnActivatedAbility());   // a used-up sigil can't be clicked
+            Assert.Equal((false, false, 2), (third.Dead, fourth.Dead, bearer.Attack));
         }
 
         [Fact]
@@ -217,7 +225,21 @@ namespace MelnoTro.Tests
                 info.appearanceBehaviour.Add(appearance);
                 PlayableCard card = Game.Place(info, slot);
                 Assert.Equal((glow, colour), (card.RenderInfo.forceEmissivePortrait, card.StatsLayer.emissionColor));
+                Game.Run(card.TransformIntoCard(Info(1, 1)));   // a form without the appearance resets it
+                Assert.Equal((false, colours.glowSeafoam), (card.RenderInfo.forceEmissivePortrait, card.StatsLayer.emissionColor));
             }
+        }
+
+        [Fact]
+        public void MicroFormLoopsItsMusicAndAuraUntilItLeavesTheBoard()
+        {
+            Game.NewBattle();
+            PlayableCard micro = Game.Place(new CardInfo { name = "Sauria_Micro3", baseAttack = 1, baseHealth = 9, abilities = { GreaterGrudgeBearer.ability } }, 0);
+            AudioSource loop = micro.GetComponent<GreaterGrudgeBearer>().bgm;
+            Assert.Equal(("sauria_middle_loop", true), (loop.clip.name, loop.isPlaying));
+            Assert.Same(GreaterGrudgeBearer.texture, micro.gameObject.GetComponentInChildren<ParticleSystem>().GetComponent<ParticleSystemRenderer>().material.mainTexture);
+            Game.Run(micro.Die(false));
+            Assert.False(loop.isPlaying);
         }
 
         [Fact]

@@ -267,6 +267,8 @@ namespace MelnoTro.Tests
             Hit(theirs, P(0, 0, 1, DesperatePush.ability));
             Assert.Null(Theirs[0].Card);
             Assert.Contains(theirs, Queue);
+            Game.Run(Singleton<TurnManager>.Instance.OpponentTurn());
+            Assert.Same(theirs, Theirs[0].Card);
             Hit(P(1, 1, 5), O(1, 0, 1, DesperatePush.ability));
             Assert.Null(Mine[1].Card);
             Assert.Equal("p1", Hand.Single().name);

@@ -340,6 +340,7 @@ namespace MelnoTro.Tests
             Game.NewBattle();
             CardInfo Ice() => new CardInfo { name = "ice", baseHealth = 1, abilities = new List<Ability> { DeepFreeze.ability }, iceCubeParams = new IceCubeParams { creatureWithin = CardLoader.GetCardByName("Belvavo_Bone") } };
             PlayableCard early = Game.Place(Ice(), 0), late = Game.Place(Ice(), 1), opponentIce = Game.Place(Ice(), 2, false);
+            PlayableCard empty = Put(3, 0, 1, DeepFreeze.ability);   // no creature within: the game's Opossum
 
             PlayerTurn();
             Hit(early, 1);
@@ -347,6 +348,8 @@ namespace MelnoTro.Tests
             Hit(opponentIce, 1);
             Assert.True(Board.opponentSlots[2].Card.OpponentCard);
             Assert.Equal("Belvavo_Bone", Board.opponentSlots[2].Card.Info.name);
+            Hit(empty, 1);
+            Assert.Equal(("Opossum", 1, 1), (Board.playerSlots[3].Card.Info.name, Board.playerSlots[3].Card.Attack, Board.playerSlots[3].Card.Health));
 
             PlayerTurn();
             PlayerTurn();
@@ -444,6 +447,9 @@ namespace MelnoTro.Tests
             Assert.Null(Board.opponentSlots[0].Card);
             Assert.Same(pushed, Assert.Single(Queue));
             Assert.False(ram.HasAbility(Ram.ability));
+            OpponentTurn();                               // it comes back into the space it was pushed from
+            Assert.Same(pushed, Board.opponentSlots[0].Card);
+            Assert.Empty(Queue);
 
             PlayableCard mine = Put(2, 0, 1);
             Put(6, 0, 1, Ram.ability);

@@ -14,6 +14,14 @@ namespace DiskCardGame
 {
     public class ManagedBehaviour : MonoBehaviour
     {
+        /// <summary>Each frame's end calls ManagedFixedUpdate on the behaviours of the cards on the board.</summary>
+        static ManagedBehaviour() => FrameEnding += () =>
+        {
+            foreach (PlayableCard card in SingletonRegistry.Find<BoardManager>()?.CardsOnBoard ?? new List<PlayableCard>())
+                foreach (ManagedBehaviour behaviour in card.GetComponents<ManagedBehaviour>())
+                    behaviour.ManagedFixedUpdate();
+        };
+
         public virtual void ManagedUpdate() { }
         public virtual void ManagedFixedUpdate() { }
     }
@@ -29,9 +37,11 @@ namespace DiskCardGame
             { typeof(ResourcesManager), typeof(Part1ResourcesManager) },
         };
 
+        internal static T Find<T>() where T : ManagedBehaviour => instances.OfType<T>().FirstOrDefault();
+
         internal static T Get<T>() where T : ManagedBehaviour
         {
-            T found = instances.OfType<T>().FirstOrDefault();
+            T found = Find<T>();
             if (found != null) return found;
             Type type = part1Types.TryGetValue(typeof(T), out Type part1) ? part1 : typeof(T);
             var made = (T)new GameObject(type.Name).AddComponent(type);
@@ -434,11 +444,11 @@ namespace DiskCardGame
 
         public bool QueuedCardIsBlocked(PlayableCard queuedCard) => queuedCard.QueuedSlot != null && queuedCard.QueuedSlot.Card != null;
 
+        /// <summary>The card waits in the queue for the space it was last taken from.</summary>
         public IEnumerator ReturnCardToQueue(PlayableCard card, float tweenLength)
         {
-            CardSlot slot = card.slot;
             card.UnassignFromSlot();
-            Singleton<BoardManager>.Instance.QueueCardForSlot(card, slot);
+            Singleton<BoardManager>.Instance.QueueCardForSlot(card, card.lastSlot);
             Queue.Add(card);
             yield break;
         }

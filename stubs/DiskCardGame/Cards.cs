@@ -12,7 +12,10 @@ namespace DiskCardGame
 {
     public static class ScriptableObjectLoader<T> where T : UnityEngine.Object
     {
-        public static List<T> AllData { get; } = new List<T>();
+        /// <summary>The game's own data, then what mods add; of the game's cards, those the plug-in asks for by name.</summary>
+        public static List<T> AllData { get; } = typeof(T) == typeof(CardInfo)
+            ? new List<T> { (T)(object)new CardInfo { name = "Opossum", displayedName = "Opossum", baseAttack = 1, baseHealth = 1, bonesCost = 2 } }
+            : new List<T>();
     }
 
     public class AbilityInfo : ScriptableObject
@@ -195,7 +198,7 @@ namespace DiskCardGame
 
     public class PaperCardAnimationController : CardAnimationController
     {
-        public GameObject deathParticles;
+        public GameObject deathParticles = new GameObject("DeathParticles").AddComponent<ParticleSystem>().gameObject;
     }
 
     public class Card : ManagedBehaviour
@@ -251,10 +254,18 @@ namespace DiskCardGame
         [MethodImpl(MethodImplOptions.NoInlining)]
         private int GetPassiveHealthBuffs() => 0;
 
+        /// <summary>The card takes the info: its behaviours, and its appearances, those the info no longer lists reset and removed.</summary>
         public override void SetInfo(CardInfo info)
         {
             base.SetInfo(info);
             UpdateBehaviours();
+            foreach (CardAppearanceBehaviour applied in GetComponents<CardAppearanceBehaviour>())
+            {
+                var full = InscryptionAPI.Card.CardAppearanceBehaviourManager.AllAppearances.Find(x => x.AppearanceBehaviour == applied.GetType());
+                if (full == null || info.appearanceBehaviour.Contains(full.Id)) continue;
+                applied.ResetAppearance();
+                Destroy(applied);
+            }
             foreach (CardAppearanceBehaviour.Appearance appearance in info.appearanceBehaviour)
             {
                 Type type = InscryptionAPI.Card.CardAppearanceBehaviourManager.AllAppearances.Find(x => x.Id == appearance)?.AppearanceBehaviour;
@@ -316,9 +327,13 @@ namespace DiskCardGame
 
         public void HealDamage(int amount) => Status.damageTaken = Math.Max(0, Status.damageTaken - amount);
 
+        /// <summary>The space the card was last taken out of.</summary>
+        internal CardSlot lastSlot;
+
         public void UnassignFromSlot()
         {
             if (slot != null && slot.Card == this) slot.Card = null;
+            lastSlot = slot ?? lastSlot;
             slot = null;
         }
 
@@ -499,10 +514,10 @@ namespace DiskCardGame
         public virtual bool CanActivate() => true;
         public abstract IEnumerator Activate();
 
-        /// <summary>What a click on the sigil does: the bones are paid if they are there and CanActivate agrees, then Activate runs.</summary>
+        /// <summary>What a click on the sigil does, while the card has it: the bones are paid if they are there and CanActivate agrees, then Activate runs.</summary>
         public IEnumerator OnActivatedAbility()
         {
-            if (Singleton<ResourcesManager>.Instance.PlayerBones < BonesCost || !CanActivate()) yield break;
+            if (!Card.HasAbility(Ability) || Singleton<ResourcesManager>.Instance.PlayerBones < BonesCost || !CanActivate()) yield break;
             yield return Singleton<ResourcesManager>.Instance.SpendBones(BonesCost);
             yield return Activate();
         }

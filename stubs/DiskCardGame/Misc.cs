@@ -202,6 +202,7 @@ namespace DiskCardGame
             Played.Add(soundId);
             AudioSource source = new GameObject("Sound").AddComponent<AudioSource>();
             source.clip = SFX.Find(c => c.name == soundId);
+            source.isPlaying = source.clip != null;
             return source;
         }
     }

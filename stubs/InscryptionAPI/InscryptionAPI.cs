@@ -239,9 +239,19 @@ namespace InscryptionAPI.Sound
 {
     public static class SoundManager
     {
-        /// <summary>A clip named after the file; no audio is read.</summary>
-        public static AudioClip LoadAudioClip(string guid, string path) =>
-            new AudioClip { name = System.IO.Path.GetFileNameWithoutExtension(path) };
+        /// <summary>
+        /// The Ogg Vorbis file of that name under the plug-ins' folder (the host's, here), read as a
+        /// clip named after it, with the channels and rate of its header; none when no such file is there.
+        /// </summary>
+        public static AudioClip LoadAudioClip(string guid, string path)
+        {
+            string file = System.IO.Directory.EnumerateFiles(AppContext.BaseDirectory, System.IO.Path.GetFileName(path), System.IO.SearchOption.AllDirectories).FirstOrDefault();
+            byte[] data = file == null ? new byte[0] : System.IO.File.ReadAllBytes(file);
+            int id = data.Length > 27 ? 27 + data[26] : 0;     // the first page's header, then its one packet
+            if (id == 0 || data.Length < id + 16 || System.Text.Encoding.ASCII.GetString(data, 0, 4) != "OggS" || System.Text.Encoding.ASCII.GetString(data, id, 7) != "\u0001vorbis")
+                return null;
+            return new AudioClip { name = System.IO.Path.GetFileNameWithoutExtension(path), channels = data[id + 11], frequency = BitConverter.ToInt32(data, id + 12) };
+        }
     }
 }
 

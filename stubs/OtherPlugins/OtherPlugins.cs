@@ -74,8 +74,8 @@ namespace Infiniscryption.Achievements
 
 /// <summary>
 /// A sigil paid for in blood: on activation the player sacrifices BloodRequired() other cards of
-/// theirs (the board's Picks, as clicks), then OnBloodAbilityPostAllSacrifices runs. Too few picks
-/// and nothing is paid.
+/// theirs (the board's Picks, as clicks), then OnBloodAbilityPostAllSacrifices runs. Too few picks,
+/// or a card that no longer has the sigil, and nothing is paid.
 /// </summary>
 public abstract class BloodActivatedSigils : AbilityBehaviour
 {
@@ -84,6 +84,7 @@ public abstract class BloodActivatedSigils : AbilityBehaviour
 
     public IEnumerator OnActivatedAbility()
     {
+        if (!Card.HasAbility(Ability)) yield break;
         BoardManager board = Singleton<BoardManager>.Instance;
         var chosen = new List<PlayableCard>();
         while (chosen.Count < BloodRequired() && board.Picks.Count > 0)

@@ -1,8 +1,9 @@
 // Stand-in for the Unity engine (UnityEngine.*): a plain host with no graphics, sound, camera or
 // physics. Objects, components and coroutines work in memory: AddComponent calls Awake as Unity
-// does, and StartCoroutine runs a coroutine to its end at once, nested enumerators depth-first
-// (one still polling after 1000 waits is left there).
-// Destroy takes effect when the outermost running coroutine ends, as Unity's does at the frame's end.
+// does, and StartCoroutine runs a coroutine to its end at once, nested enumerators depth-first.
+// A frame ends when the outermost running coroutine ends: a coroutine still polling after 1000
+// waits goes on to its next wait at each later frame's end, and Destroy takes effect then (a timed
+// one after that time, a frame being Time.deltaTime).
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -16,6 +17,9 @@ namespace UnityEngine
         public string name { get; set; }
         internal bool destroyed;
         static readonly List<Object> dueAtFrameEnd = new List<Object>();
+        static readonly Dictionary<Object, float> dueLater = new Dictionary<Object, float>();
+        /// <summary>Called at each frame's end, before the waiting coroutines go on.</summary>
+        internal static event Action FrameEnding;
 
         public static implicit operator bool(Object exists) => !ReferenceEquals(exists, null) && !exists.destroyed;
 
@@ -28,10 +32,23 @@ namespace UnityEngine
             if (obj is Component c2 && c2.gameObject != null) c2.gameObject.components.Remove(c2);
         }
 
-        public static void Destroy(Object obj, float t) => Destroy(obj);
+        public static void Destroy(Object obj, float t)
+        {
+            if (t > 0f && !ReferenceEquals(obj, null)) dueLater[obj] = t;
+            else Destroy(obj);
+        }
 
         internal static void EndFrame()
         {
+            MonoBehaviour.running++;
+            try
+            {
+                FrameEnding?.Invoke();
+                MonoBehaviour.GoOn();
+            }
+            finally { MonoBehaviour.running--; }
+            foreach (Object obj in new List<Object>(dueLater.Keys))
+                if ((dueLater[obj] -= Time.deltaTime) <= 0f && dueLater.Remove(obj)) dueAtFrameEnd.Add(obj);
             Object[] due = dueAtFrameEnd.ToArray();
             dueAtFrameEnd.Clear();
             Array.ForEach(due, Destroy);
@@ -80,32 +97,44 @@ namespace UnityEngine
 
         /// <summary>
         /// Runs a coroutine to its end, stepping into nested enumerators first. One still waiting
-        /// after maxWaits waits (a loop that polls the board, which Unity runs on over later
-        /// frames) is left there.
+        /// after maxWaits waits (a loop that polls the board) goes on at the next frame's end.
         /// </summary>
         public static void Run(IEnumerator routine, int maxWaits = int.MaxValue)
         {
+            var stack = new Stack<IEnumerator>();
+            stack.Push(routine);
             running++;
-            try { RunSteps(routine, maxWaits); }
+            try { if (!RunSteps(stack, maxWaits)) leftWaiting.Add(stack); }
             finally { if (--running == 0) EndFrame(); }
         }
 
         internal static int running;
+        static List<Stack<IEnumerator>> waiting = new List<Stack<IEnumerator>>(), leftWaiting = new List<Stack<IEnumerator>>();
 
-        static void RunSteps(IEnumerator routine, int maxWaits)
+        /// <summary>Each coroutine left waiting in an earlier frame goes on to its next wait.</summary>
+        internal static void GoOn()
         {
-            var stack = new Stack<IEnumerator>();
-            stack.Push(routine);
+            List<Stack<IEnumerator>> due = waiting;
+            waiting = new List<Stack<IEnumerator>>();
+            foreach (Stack<IEnumerator> stack in due)
+                if (!RunSteps(stack, 0)) leftWaiting.Add(stack);
+            waiting.AddRange(leftWaiting);
+            leftWaiting.Clear();
+        }
+
+        static bool RunSteps(Stack<IEnumerator> stack, int maxWaits)
+        {
             while (stack.Count > 0)
             {
                 IEnumerator top = stack.Peek();
                 if (top.MoveNext())
                 {
                     if (top.Current is IEnumerator inner) stack.Push(inner);
-                    else if (--maxWaits < 0) return;
+                    else if (--maxWaits < 0) return false;
                 }
                 else stack.Pop();
             }
+            return true;
         }
     }
 
@@ -211,12 +240,17 @@ namespace UnityEngine
 
     public sealed class AnimationCurve { }
 
-    public sealed class AudioClip : Object { }
+    public sealed class AudioClip : Object
+    {
+        public int channels { get; internal set; }
+        public int frequency { get; internal set; }
+    }
 
     public sealed class AudioSource : Behaviour
     {
         public AudioClip clip;
-        public void Stop() { }
+        public bool isPlaying { get; internal set; }
+        public void Stop() => isPlaying = false;
     }
 
     public struct Color
@@ -346,6 +380,9 @@ namespace UnityEngine
 
     public sealed class ParticleSystem : Component
     {
+        /// <summary>A particle system brings its renderer, as Unity's does.</summary>
+        void Awake() => gameObject.AddComponent<ParticleSystemRenderer>();
+
         public Color startColor { get; set; }
         public MainModule main => new MainModule { system = this };
         public VelocityOverLifetimeModule velocityOverLifetime => new VelocityOverLifetimeModule();
