@@ -47,7 +47,7 @@ namespace MelnoTro
 			Card.Anim.PlayTransformAnimation();
 			// A temporary +1 Power modification per qualifying death, so two adjacent deaths give
 			// +2.
-			this.Card.temporaryMods.Add(new CardModificationInfo(1, 0));
+			this.Card.AddTemporaryMod(new CardModificationInfo(1, 0));
 			yield return this.LearnAbility(.5f);
 			yield break;
 		}

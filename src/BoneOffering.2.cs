@@ -165,7 +165,7 @@ namespace MelnoTro
             // Only fires on the opponent's upkeep and only for a card on the opponent side.
             // Affordability is checked against the opponent's bone pool, not the player's.
             if (Util.CheckReal(base.Card, true, true) && base.Card.OpponentCard && !playerUpkeep)
-                return Singleton<BoardManager>.Instance.GetSlots(base.Card.OpponentCard).FindAll((CardSlot x) => Util.CheckReal(x.Card, true, true) && !x.Card.HasTrait(Trait.Terrain) && !x.Card.HasTrait(Trait.Pelt) && this.Cost(x.Card) <= OpponentResourceManager.instance.OpponentBones).Count > 0;
+                return Singleton<BoardManager>.Instance.GetSlots(base.Card.OpponentCard).FindAll((CardSlot x) => Util.CheckReal(x.Card, true, true) && !x.Card.HasTrait(Trait.Terrain) && !x.Card.HasTrait(Trait.Pelt) && this.Cost(x.Card) > 0 && this.Cost(x.Card) <= OpponentResourceManager.instance.OpponentBones).Count > 0;
             return false;
         }
 
@@ -174,7 +174,7 @@ namespace MelnoTro
             this.selcard = null;
             // Unlike the player path, the opponent path prices the card instance on the board
             // (Cost on PlayableCard) rather than the base card by name.
-            foreach (CardSlot slot in Singleton<BoardManager>.Instance.GetSlots(this.Card.OpponentCard).FindAll((CardSlot x) => Util.CheckReal(x.Card, true, true) && !x.Card.HasTrait(Trait.Terrain) && !x.Card.HasTrait(Trait.Pelt) && this.Cost(x.Card) <= OpponentResourceManager.instance.OpponentBones))
+            foreach (CardSlot slot in Singleton<BoardManager>.Instance.GetSlots(this.Card.OpponentCard).FindAll((CardSlot x) => Util.CheckReal(x.Card, true, true) && !x.Card.HasTrait(Trait.Terrain) && !x.Card.HasTrait(Trait.Pelt) && this.Cost(x.Card) > 0 && this.Cost(x.Card) <= OpponentResourceManager.instance.OpponentBones))
             {
                 // Keeps the highest attack; ties keep the first slot found, since only a strictly
                 // greater attack replaces it.
@@ -188,7 +188,8 @@ namespace MelnoTro
                 Card.Anim.LightNegationEffect();
                 yield return OpponentResourceManager.instance.RemoveOpponentBones(cost);
                 selcard.UnassignFromSlot();
-                Tween.Position(this.selcard.transform, this.selcard.transform.position + new Vector3(0f, 0.25f, -5f), 0.4f, 0f, Tween.EaseInOut, Tween.LoopType.None, null, () => UnityEngine.Object.Destroy(this.selcard.gameObject), true);
+                PlayableCard stolen = selcard;
+                Tween.Position(this.selcard.transform, this.selcard.transform.position + new Vector3(0f, 0.25f, -5f), 0.4f, 0f, Tween.EaseInOut, Tween.LoopType.None, null, () => UnityEngine.Object.Destroy(stolen.gameObject), true);
                 // Matches the 0.4s tween so the card is gone from view before its copy appears
                 // elsewhere.
                 yield return new WaitForSeconds(0.4f);

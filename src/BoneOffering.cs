@@ -168,11 +168,11 @@ namespace MelnoTro
             if (Util.CheckReal(Card))
             {
                 // Only the computer's copy reacts, and only on the computer's upkeep when a facing
-                // non-Terrain, non-PlayerOnly card costs no more than the opponent's bones; unlike
-                // CheckCost, a price of 0 qualifies.
+                // non-Terrain, non-PlayerOnly card costs more than 0 and no more than the
+                // opponent's bones, as in CheckCost.
                 if (Card.OpponentCard)
                 {
-                    return !playerUpkeep && Singleton<BoardManager>.Instance.GetSlots(Card.OpponentCard).FindAll(x => Util.CheckReal(x.Card) && !INSC.HasTrait(x.Card, Trait.Terrain) && !INSC.HasTrait(x.Card, Trait.PlayerOnly) && Cost(x.Card) <= OpponentBones.OpponentResourceManager.instance.OpponentBones).Count > 0;
+                    return !playerUpkeep && Singleton<BoardManager>.Instance.GetSlots(Card.OpponentCard).FindAll(x => Util.CheckReal(x.Card) && !INSC.HasTrait(x.Card, Trait.Terrain) && !INSC.HasTrait(x.Card, Trait.PlayerOnly) && Cost(x.Card) > 0 && Cost(x.Card) <= OpponentBones.OpponentResourceManager.instance.OpponentBones).Count > 0;
                 }
 
             }
@@ -182,7 +182,7 @@ namespace MelnoTro
         public override IEnumerator OnUpkeep(bool playerUpkeep)
         {
             selcard = null;
-            List<CardSlot> candidates = Singleton<BoardManager>.Instance.GetSlots(Card.OpponentCard).FindAll(x => Util.CheckReal(x.Card) && !INSC.HasTrait(x.Card, Trait.Terrain) && !INSC.HasTrait(x.Card, Trait.PlayerOnly) && Cost(x.Card) <= OpponentBones.OpponentResourceManager.instance.OpponentBones);
+            List<CardSlot> candidates = Singleton<BoardManager>.Instance.GetSlots(Card.OpponentCard).FindAll(x => Util.CheckReal(x.Card) && !INSC.HasTrait(x.Card, Trait.Terrain) && !INSC.HasTrait(x.Card, Trait.PlayerOnly) && Cost(x.Card) > 0 && Cost(x.Card) <= OpponentBones.OpponentResourceManager.instance.OpponentBones);
             foreach (CardSlot slot in candidates)
             {
                 if (slot != null && Util.CheckReal(slot.Card))
@@ -203,10 +203,11 @@ namespace MelnoTro
                 yield return OpponentBones.OpponentResourceManager.instance.RemoveOpponentBones(price);
                 selcard.UnassignFromSlot();
                 // Slides the card away along z for 0.4 s and destroys it when done; the wait below
-                // matches that duration.
+                // matches that duration, so the callback keeps its own reference to the card.
+                PlayableCard stolen = selcard;
                 Tween.Position(selcard.transform, selcard.transform.position + new Vector3(0f, 0.25f, 5f), 0.4f, 0f, Tween.EaseInOut, completeCallback: delegate
                 {
-                    UnityEngine.Object.Destroy(selcard.gameObject);
+                    UnityEngine.Object.Destroy(stolen.gameObject);
                 });
                 yield return new WaitForSeconds(0.4f);
                 // Prefers a random empty slot on this card's own side, then a random free queue

@@ -55,17 +55,17 @@ namespace MelnoTro
         }
 
         /// <summary>
-        /// True only when the slot list fetched with !OpponentCard has an empty slot. It is also
-        /// false when that list has exactly one empty slot while the list fetched with OpponentCard
-        /// has none. For example, 1 and 0 empties gives false, 2 and 0 gives true, and 0 and 3
-        /// gives false.
+        /// True only when another card stands on this card's side and the slot list fetched with
+        /// !OpponentCard has an empty slot. It is also false when that list has exactly one empty
+        /// slot while the list fetched with OpponentCard has none. For example, 1 and 0 empties
+        /// gives false, 2 and 0 gives true, and 0 and 3 gives false.
         /// </summary>
         public override bool CanActivate()
         {
             bool flag = false;
             List<CardSlot> freeSlots = Singleton<BoardManager>.Instance.GetSlots(!this.Card.OpponentCard).FindAll((CardSlot x) => x.Card == null);
 
-            if (freeSlots.Count > 0)
+            if (freeSlots.Count > 0 && Singleton<BoardManager>.Instance.GetSlots(!this.Card.OpponentCard).Exists((CardSlot x) => x.Card != null && x.Card != this.Card))
             {
                 flag = true;
                 if (freeSlots.Count <= 1 && Singleton<BoardManager>.Instance.GetSlots(this.Card.OpponentCard).FindAll((CardSlot x) => x.Card == null).Count <= 0)

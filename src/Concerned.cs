@@ -42,7 +42,7 @@ namespace MelnoTro
 			{
 				var dir = false;
 				// dir is true when the target sits at a higher index, so the card aims for the
-				// target's neighbour on the far side.
+				// target's neighbour on this card's side.
 				if (target.slot.Index > this.Card.slot.Index)
 					dir = true;
 				var newSlot = BoardManager.Instance.GetAdjacent(target.slot, dir);

@@ -34,8 +34,9 @@ namespace MelnoTro
         // Usual activation function.
         public override bool RespondsToPreDeathAnimation(bool wasSacrifice)
         {
-            // Returns true if the card is on board and the slot in front of it is occupied.
-            return Card != null && Card.OnBoard && Util.CheckReal(Card.Slot.opposingSlot.Card, true, true);
+            // Returns true if the card dies on board, not as a sacrifice, and the slot in front of
+            // it is occupied.
+            return !wasSacrifice && Card != null && Card.OnBoard && Util.CheckReal(Card.Slot.opposingSlot.Card, true, true);
         }
 
         public override IEnumerator OnPreDeathAnimation(bool wasSacrifice)

@@ -33,7 +33,7 @@ namespace MelnoTro
 
 		public override bool RespondsToUpkeep(bool playerUpkeep)
         {
-			if (!Util.CheckReal(Card, true)) return false;
+			if (playerUpkeep == Card.OpponentCard || !Util.CheckReal(Card, true)) return false;
 			return Singleton<BoardManager>.Instance.GetSlots(Card.OpponentCard).Exists(x => Util.CheckReal(x.Card, true) && x.Card.HasAbility(GrudgeTarget.ability));
         }
 
@@ -165,6 +165,8 @@ namespace MelnoTro
 			if (Card.Info.name == "Sauria_Micro2" || Card.Info.name == "Sauria_Micro3")
             {
 				grudge = true;
+				// A card played in this form already loops the music; that loop is stopped first.
+				if (bgm != null) bgm.Stop();
 				bgm = AudioController.Instance.PlaySound3D("sauria_middle_loop", MixerGroup.TableObjectsSFX, Card.transform.position, 0.7f, 0f, null, null, null, null, true);
 				CardInfo newInfo = CardLoader.GetCardByName("Sauria_Micro3");
 				// Non-copyable mods are left behind; every other mod is cloned onto the new form

@@ -23,20 +23,20 @@ public class GrievousDisplay : AbilityBehaviour
 	public override IEnumerator OnOtherCardDie(PlayableCard card, CardSlot deathSlot, bool fromCombat, PlayableCard killer)
 	{
 		yield return PreSuccessfulTriggerSequence();
-		// Neighbours are taken from the dead card's slot, so both sides of the victim lose 1
+		// Neighbours are taken from the slot the card died in, so both sides of the victim lose 1
 		// Power.
-		CardSlot temp = BoardManager.Instance.GetAdjacent(card.Slot, true);
+		CardSlot temp = BoardManager.Instance.GetAdjacent(deathSlot, true);
 		if (temp != null && temp.Card != null)
 		{
 			temp.Card.Anim.NegationEffect(true);
 			// Temporary mods last only for the current battle; Power can fall to zero or below.
-			temp.Card.temporaryMods.Add(new CardModificationInfo(-1, 0));
+			temp.Card.AddTemporaryMod(new CardModificationInfo(-1, 0));
 		}
-		temp = BoardManager.Instance.GetAdjacent(card.Slot, false);
+		temp = BoardManager.Instance.GetAdjacent(deathSlot, false);
 		if (temp != null && temp.Card != null)
 		{
 			temp.Card.Anim.NegationEffect(true);
-			temp.Card.temporaryMods.Add(new CardModificationInfo(-1, 0));
+			temp.Card.AddTemporaryMod(new CardModificationInfo(-1, 0));
 		}
 		yield return LearnAbility(0.25f);
 		yield break;

@@ -61,10 +61,10 @@ namespace MelnoTro
 
         public override bool RespondsToUpkeep(bool playerUpkeep)
         {
-            if (Util.CheckReal(Card, checkDead: true, checkHP: true))
+            if (playerUpkeep != Card.OpponentCard && Util.CheckReal(Card, checkDead: true, checkHP: true))
             {
-                // Uses the same filter as OnUpkeep, so the trigger only fires when at least one
-                // living marked enemy exists.
+                // Only at the owner's upkeep. Uses the same filter as OnUpkeep, so the trigger
+                // only fires when at least one living marked enemy exists.
                 return Singleton<BoardManager>.Instance.GetSlots(Card.OpponentCard).Exists((CardSlot x) => Util.CheckReal(x.Card, checkDead: true, checkHP: true) && x.Card.HasAbility(GrudgeTarget.ability));
             }
             return false;

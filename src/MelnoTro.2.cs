@@ -82,7 +82,7 @@ namespace MelnoTro
 			base.Card.Anim.StrongNegationEffect();
 			yield return new WaitForSeconds(0.25f);
 			CardModificationInfo retaliation = null;
-			PreSuccessfulTriggerSequence();
+			yield return PreSuccessfulTriggerSequence();
 			// Split Strike is negated for the retaliation so the strike aims only at the attacker,
 			// and the temporary mod is removed right after.
 			if (base.Card.HasAbility(Ability.SplitStrike))
@@ -115,7 +115,7 @@ namespace MelnoTro
 
 		public override bool RespondsToPreDeathAnimation(bool wasSacrifice)
 		{
-			return base.Card != null && base.Card.OnBoard && Util.CheckReal(base.Card.Slot.opposingSlot.Card);
+			return !wasSacrifice && base.Card != null && base.Card.OnBoard && Util.CheckReal(base.Card.Slot.opposingSlot.Card);
 		}
 
 		public override IEnumerator OnPreDeathAnimation(bool wasSacrifice)

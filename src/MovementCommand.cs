@@ -127,7 +127,7 @@ namespace MelnoTro
         {
             if (activated)
                 return false;
-            return BoardManager.Instance.GetSlots(base.Card.OpponentCard).FindAll(x => x.Card == null || x.Card == base.Card).Count > 0;
+            return BoardManager.Instance.GetSlots(!base.Card.OpponentCard).FindAll(x => x.Card == null || x.Card == base.Card).Count > 0;
         }
         public override bool RespondsToTurnEnd(bool playerTurnEnd)
         {
@@ -147,6 +147,7 @@ namespace MelnoTro
 
         public override IEnumerator OnUpkeep(bool playerUpkeep)
         {
+            recentlySelected = null;
             List<CardSlot> playerSlots = BoardManager.Instance.GetSlots(false).FindAll(x => x.Card == null);
             // Empty opponent slots whose facing player slot is also empty.
             List<CardSlot> opponentSlots = BoardManager.Instance.GetSlots(true).FindAll(x => x.Card == null && x.opposingSlot.Card == null);

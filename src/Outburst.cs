@@ -36,11 +36,11 @@ public class Outburst : AbilityBehaviour
     {
         ViewManager.Instance.SwitchToView(View.Board, false, false);
         CardModificationInfo mod = null;
-        // A MadeOfStone bearer gets a temporary mod negating that ability for the attack; keeping
-        // the mod reference lets exactly that mod be removed afterwards.
-        if (this.Card.HasAbility(Ability.MadeOfStone)) {
+        // A Flying bearer gets a temporary mod negating that ability for the attack, so it hits the
+        // opposing card; keeping the mod reference lets exactly that mod be removed afterwards.
+        if (this.Card.HasAbility(Ability.Flying)) {
             mod = new CardModificationInfo();
-            mod.negateAbilities.Add(Ability.MadeOfStone);
+            mod.negateAbilities.Add(Ability.Flying);
             this.Card.AddTemporaryMod(mod);
         }
         yield return Util.AttackCard(this.Card.Slot, this.Card.Slot.opposingSlot, true);

@@ -34,7 +34,7 @@ namespace MelnoTro
         {
             // Must match the target list built in Activate, or the ability can be offered with
             // nothing selectable.
-            var slots = Singleton<BoardManager>.Instance.AllSlotsCopy.FindAll(x => Util.CheckReal(x.Card, true, true) && x.Card != this.Card);
+            var slots = Singleton<BoardManager>.Instance.GetSlots(!Card.OpponentCard).FindAll(x => Util.CheckReal(x.Card, true, true) && x.Card != this.Card);
             // Terrain and Deathtouch copies may also target opponent cards, except MadeOfStone
             // ones, which the poison would not kill.
             if (Card.Info.HasTrait(Trait.Terrain) || Card.HasAbility(Ability.Deathtouch))
@@ -63,7 +63,7 @@ namespace MelnoTro
             Singleton<ViewManager>.Instance.Controller.SwitchToControlMode(Singleton<BoardManager>.Instance.ChoosingSlotViewMode, false);
             Singleton<ViewManager>.Instance.Controller.LockState = ViewLockState.Locked;
             // Same candidate rule as CanActivate; keep the two in step.
-            var slots = Singleton<BoardManager>.Instance.AllSlotsCopy.FindAll(x => Util.CheckReal(x.Card, true, true) && x.Card != this.Card);
+            var slots = Singleton<BoardManager>.Instance.GetSlots(!Card.OpponentCard).FindAll(x => Util.CheckReal(x.Card, true, true) && x.Card != this.Card);
             if (Card.Info.HasTrait(Trait.Terrain) || Card.HasAbility(Ability.Deathtouch))
             {
                 var slots2 = Singleton<BoardManager>.Instance.OpponentSlotsCopy.FindAll(x => Util.CheckReal(x.Card, true, true) && x.Card != this.Card && x.Card.HasAbility(Ability.MadeOfStone) == false);

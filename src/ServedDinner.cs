@@ -86,7 +86,7 @@ namespace MelnoTro
 		/// </summary>
 		public override bool CanActivate()
 		{
-			List<CardSlot> validSlots = Singleton<BoardManager>.Instance.AllSlotsCopy.FindAll(x => Util.CheckReal(x.Card) && x.Card != Card);
+			List<CardSlot> validSlots = Singleton<BoardManager>.Instance.GetSlots(!Card.OpponentCard).FindAll(x => Util.CheckReal(x.Card) && x.Card != Card);
 			if (Card.Info.HasTrait(Trait.Terrain) || Card.HasAbility(Ability.MadeOfStone))
 			{
 				List<CardSlot> opSlots = Singleton<BoardManager>.Instance.OpponentSlotsCopy.FindAll(x => Util.CheckReal(x.Card) && x.Card != Card && !x.Card.HasAbility(Made.Ability.Protective));
@@ -162,7 +162,7 @@ namespace MelnoTro
 			Singleton<ViewManager>.Instance.Controller.SwitchToControlMode(Singleton<BoardManager>.Instance.ChoosingSlotViewMode, false);
 			Singleton<ViewManager>.Instance.Controller.LockState = ViewLockState.Locked;
 			List<CardSlot> allSlots = Singleton<BoardManager>.Instance.AllSlotsCopy;
-			List<CardSlot> validSlots = Singleton<BoardManager>.Instance.AllSlotsCopy.FindAll(x => Util.CheckReal(x.Card) && x.Card != Card);
+			List<CardSlot> validSlots = Singleton<BoardManager>.Instance.GetSlots(!Card.OpponentCard).FindAll(x => Util.CheckReal(x.Card) && x.Card != Card);
 			if (Card.Info.HasTrait(Trait.Terrain) || Card.HasAbility(Ability.MadeOfStone))
 			{
 				List<CardSlot> opSlots = Singleton<BoardManager>.Instance.OpponentSlotsCopy.FindAll(x => Util.CheckReal(x.Card) && x.Card != Card && !x.Card.HasAbility(Made.Ability.Protective));
@@ -225,10 +225,10 @@ namespace MelnoTro
 					yield return new WaitForSeconds(0.25f);
 					Vector3 offset = (Card.Slot.IsPlayerSlot ? Vector3.forward : Vector3.back) / 2;
 					Tween.Position(Card.transform, Card.transform.position + offset * 2f + Vector3.up * 0.25f, 0.15f, 0, Tween.EaseOut);
-					Tween.Position(Card.transform, recentlySelected.Card.transform.position + Vector3.up * 0.1f, 0.25f, 0, Tween.EaseLinear, Tween.LoopType.None, null, null, true);
+					Tween.Position(Card.transform, target.transform.position + Vector3.up * 0.1f, 0.25f, 0, Tween.EaseLinear, Tween.LoopType.None, null, null, true);
 					yield return new WaitForSeconds(0.1f);
 					UtilFunky.CreateBlood(Card.transform);
-					yield return Card.Die(true, recentlySelected.Card, true);
+					yield return Card.Die(true, target, true);
 					if (!Card.Dead)
 						Tween.Position(Card.transform, position, 0.25f, 0, Tween.EaseLinear, Tween.LoopType.None, null, null, true);
 					Singleton<ViewManager>.Instance.Controller.LockState = ViewLockState.Unlocked;
@@ -255,7 +255,7 @@ namespace MelnoTro
 			Singleton<ViewManager>.Instance.Controller.SwitchToControlMode(Singleton<BoardManager>.Instance.ChoosingSlotViewMode, false);
 			Singleton<ViewManager>.Instance.Controller.LockState = ViewLockState.Locked;
 			List<CardSlot> allSlots = Singleton<BoardManager>.Instance.AllSlotsCopy;
-			List<CardSlot> validSlots = Singleton<BoardManager>.Instance.AllSlotsCopy.FindAll(x => Util.CheckReal(x.Card) && x.Card != Card);
+			List<CardSlot> validSlots = Singleton<BoardManager>.Instance.GetSlots(!Card.OpponentCard).FindAll(x => Util.CheckReal(x.Card) && x.Card != Card);
 			if (Card.Info.HasTrait(Trait.Terrain) || Card.HasAbility(Ability.MadeOfStone))
 			{
 				List<CardSlot> opSlots = Singleton<BoardManager>.Instance.OpponentSlotsCopy.FindAll(x => Util.CheckReal(x.Card) && x.Card != Card && !x.Card.HasAbility(Made.Ability.Protective));

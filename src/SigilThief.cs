@@ -1,6 +1,6 @@
 /*
  * Lets a card take one ability from the card facing it, then switch its own sigil off. The steal
- * is attempted on resolve and again at each player upkeep while the conditions hold. Activate
+ * is attempted on resolve and again at each of its owner's upkeeps while the conditions hold. Activate
  * plays the effects, and ChooseAbility does the transfer with temporary mods: it adds the stolen
  * ability to this card and negates it on the victim. Negation of this sigil is kept in one mod
  * tagged by singletonId, so repeated steals reuse that mod instead of stacking new ones.
@@ -46,9 +46,8 @@ namespace MelnoTro
         }
         public override bool RespondsToUpkeep(bool playerUpkeep)
         {
-            // Same test as on resolve, but only when playerUpkeep is true, whichever side owns
-            // this card.
-            return playerUpkeep && Util.CheckReal(Card, true, true) && Card.OnBoard && Util.CheckReal(Card.Slot.opposingSlot.Card, true, true) && Card.Slot.opposingSlot.Card.OnBoard && Card.Slot.opposingSlot.Card.AllAbilities(true).Count > 0;
+            // Same test as on resolve, but only at the upkeep of this card's owner.
+            return playerUpkeep != Card.OpponentCard && Util.CheckReal(Card, true, true) && Card.OnBoard && Util.CheckReal(Card.Slot.opposingSlot.Card, true, true) && Card.Slot.opposingSlot.Card.OnBoard && Card.Slot.opposingSlot.Card.AllAbilities(true).Count > 0;
         }
 
         public void ChooseAbility(PlayableCard card)

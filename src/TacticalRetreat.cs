@@ -23,7 +23,7 @@ namespace MelnoTro
 
         public override bool RespondsToTurnEnd(bool playerTurnEnd)
         {
-            return Util.CheckReal(Card);
+            return Card.OpponentCard != playerTurnEnd && Util.CheckReal(Card);
         }
 
         /// <summary>

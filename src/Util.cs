@@ -33,7 +33,10 @@ namespace MelnoTro
         {
 			byte[] fileData = ExtractEmbeddedResource(path);
 			if (fileData == null)
+			{
 				Plugin.LogError("Could not load texture: " + path);
+				return null;
+			}
 			Texture2D tex = new(2, 2, TextureFormat.RGBA32, mipChain: false);
 			tex.filterMode = FilterMode.Point;
 			tex.LoadImage(fileData);

@@ -162,11 +162,14 @@ namespace MelnoTro.Tests
             new GameObject("Menu").AddComponent<AscensionMenuScreens>().TryUnlockAchievements();
             Assert.Equal(new[] { AchievementsMain.Grudged, AchievementsMain.Decks1, AchievementsMain.Decks }, SaveManager.SaveFile.unlockedAchievements);
 
-            var others = ModdedAchievementManager.Achievements.Select(a => a.ID).Where(a => a != AchievementsMain.Belberel && a != AchievementsMain.Graze);
+            var others = ModdedAchievementManager.Achievements.Select(a => a.ID).Where(a => a != AchievementsMain.Belberel);
+            foreach (Achievement missing in new[] { AchievementsMain.Graze, AchievementsMain.GrudgedMiddle, AchievementsMain.Cards2, AchievementsMain.Cards3 })
+            {
+                SaveManager.SaveFile.unlockedAchievements = others.Where(a => a != missing).ToList();
+                AchievementsMain.UnlockAll();
+                Assert.False(Has(AchievementsMain.Belberel));
+            }
             SaveManager.SaveFile.unlockedAchievements = others.ToList();
-            AchievementsMain.UnlockAll();
-            Assert.False(Has(AchievementsMain.Belberel));
-            SaveManager.SaveFile.unlockedAchievements.Add(AchievementsMain.Graze);
             AchievementsMain.UnlockAll();
             Assert.True(Has(AchievementsMain.Belberel));
         }
@@ -177,16 +180,17 @@ namespace MelnoTro.Tests
             Game.NewBattle();
             Assert.Equal((20, 22), (SigilSetupUtility.cardRareNames.Count, SigilSetupUtility.cardChoiceNames.Count));
             ProgressionData.Data = new ProgressionData();
-            ProgressionData.Data.learnedCards.AddRange(Enumerable.Range(0, 18).Select(i => "Sauria_Card" + i));
+            // Rares are Card0-19, commons Card20-41: 19 rares and 20 commons are learned.
+            ProgressionData.Data.learnedCards.AddRange(Enumerable.Range(0, 40).Where(i => i != 19).Select(i => "Sauria_Card" + i));
             (Achievement, bool)[] After(int card, int slot, bool player)
             {
                 ProgressionData.SetCardLearned(Game.Place("Sauria_Card" + card, slot, player).Info);
                 return new[] { (AchievementsMain.Cards2, Has(AchievementsMain.Cards2)), (AchievementsMain.Cards3, Has(AchievementsMain.Cards3)) };
             }
-            Assert.Equal(new[] { (AchievementsMain.Cards2, false), (AchievementsMain.Cards3, false) }, After(18, 0, true));
+            Assert.Equal(new[] { (AchievementsMain.Cards2, false), (AchievementsMain.Cards3, false) }, After(40, 0, true));
             Assert.Equal(new[] { (AchievementsMain.Cards2, false), (AchievementsMain.Cards3, false) }, After(19, 0, false));
-            Assert.Equal(new[] { (AchievementsMain.Cards2, true), (AchievementsMain.Cards3, false) }, After(20, 1, true));
-            Assert.Equal(new[] { (AchievementsMain.Cards2, true), (AchievementsMain.Cards3, true) }, After(21, 2, true));
+            Assert.Equal(new[] { (AchievementsMain.Cards2, true), (AchievementsMain.Cards3, false) }, After(19, 1, true));
+            Assert.Equal(new[] { (AchievementsMain.Cards2, true), (AchievementsMain.Cards3, true) }, After(41, 2, true));
         }
 
         [Fact]

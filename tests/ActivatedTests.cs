@@ -70,21 +70,25 @@ namespace MelnoTro.Tests
             Game.Place(new CardInfo { name = "Strong", baseAttack = 3, baseHealth = 1, bonesCost = 2 }, 0);
             Game.Place(new CardInfo { name = "Weak", baseAttack = 1, baseHealth = 1, cost = 1 }, 1);
             Game.Place(new CardInfo { name = "Dear", baseAttack = 5, baseHealth = 5, cost = 2 }, 2);
+            Game.Place(new CardInfo { name = "Free", baseAttack = 4, baseHealth = 9 }, 3);
             OpponentResourceManager.instance.OpponentBones = 5;
-            OpponentTurn();                               // buys Strong (2) into the free space
+            OpponentTurn();                               // buys Strong (2) into the free space: a card costing nothing is no pick
             Assert.Equal((3, null, "Strong", true), (OpponentResourceManager.instance.OpponentBones, P(0).Card, O(3).Card.Info.name, O(3).Card.OpponentCard));
             OpponentTurn();                               // buys Weak (3) into the queue: no space is free
             Assert.Equal((0, null, "Weak"), (OpponentResourceManager.instance.OpponentBones, P(1).Card, Singleton<TurnManager>.Instance.Opponent.Queue.Single().Info.name));
-            Assert.Equal("Dear", P(2).Card.Info.name);
+            Assert.Equal(("Dear", "Free"), (P(2).Card.Info.name, P(3).Card.Info.name));
         }
 
         [Fact]
         public void CatapultPaysOneBoneToThrowAnotherOwnCardIntoAnEmptySpaceOnEitherSide()
         {
             Game.NewBattle();
-            PlayableCard bearer = Put(P(0), 1, 1, Catapult.ability), thrown = Put(P(1), 1, 1);
+            PlayableCard bearer = Put(P(0), 1, 1, Catapult.ability);
             Put(O(2), 1, 1);
             AddBones(2);
+            Activate(bearer);                             // no other own card to throw: the click is refused
+            Assert.Equal(2, Bones);
+            PlayableCard thrown = Put(P(1), 1, 1);
             // An enemy is no card to throw and an occupied space no landing: both picks are passed over.
             Activate(bearer, O(2), P(1), P(0), O(3));
             Assert.Equal((1, null, O(3), true), (Bones, P(1).Card, thrown.Slot, thrown.OpponentCard));
@@ -179,9 +183,9 @@ namespace MelnoTro.Tests
         public void ServedDinnerFeedsItsStatsToThePickedCardOrToItsKillerOrSacrificer()
         {
             Game.NewBattle();
-            PlayableCard dinner = Put(P(0), 2, 3, ServedDinner.ability), fed = Put(P(1), 1, 1);
-            Activate(dinner, P(0), P(3), P(1));           // itself and an empty space are no valid picks
-            Assert.Equal((true, 3, 4), (dinner.Dead, fed.Attack, fed.Health));
+            PlayableCard dinner = Put(P(0), 2, 3, ServedDinner.ability), fed = Put(P(1), 1, 1), foe = Put(O(0), 0, 1);
+            Activate(dinner, O(0), P(0), P(3), P(1));     // an enemy, itself and an empty space are no valid picks
+            Assert.Equal((true, 3, 4, 0), (dinner.Dead, fed.Attack, fed.Health, foe.Attack));
 
             PlayableCard killed = Put(P(2), 2, 3, ServedDinner.ability), killer = Put(O(2), 3, 3);
             OpponentTurn();                               // killed in combat: the killer gets its Power and printed Health

@@ -272,6 +272,9 @@ namespace MelnoTro.Tests
             Hit(P(1, 1, 5), O(1, 0, 1, DesperatePush.ability));
             Assert.Null(Mine[1].Card);
             Assert.Equal("p1", Hand.Single().name);
+            PlayableCard facing = O(2, 0, 5);
+            Game.Run(P(2, 0, 1, DesperatePush.ability).Die(true));   // a sacrifice pushes nothing
+            Assert.Same(facing, Theirs[2].Card);
         }
 
         [Fact]

@@ -50,6 +50,7 @@ namespace MelnoTro.Tests
             Assert.Equal(30, Plugin.JPList.Distinct().Count());
             Assert.All(Plugin.JPList, n => Assert.StartsWith("Sauria_", n));
             Assert.DoesNotContain(ManualLogSource.Lines, l => l.Contains("Could not load texture"));
+            Assert.Null(Util.LoadTex("Missing.png"));
         }
     }
 }

@@ -315,6 +315,8 @@ namespace MelnoTro.Tests
             PlayableCard back = Assert.Single(Hand);
             Assert.Same(retreater.Info, back.Info);
             Assert.Equal((1, 2), (back.Attack, back.Health));
+            Assert.Same(opponentRetreater, Board.opponentSlots[2].Card);   // only at its owner's turn end
+            OpponentTurn();
             Assert.Null(Board.opponentSlots[2].Card);
             Assert.Same(opponentRetreater, Assert.Single(Queue));
             Assert.NotNull(opponentRetreater.QueuedSlot);
@@ -368,6 +370,8 @@ namespace MelnoTro.Tests
             Assert.False(other.HasAbility(GrudgeTarget.ability));
             PlayerTurn();
             Assert.Equal((4, 5), (enemy.Health, other.Health));
+            OpponentTurn();                               // only at its owner's upkeep
+            Assert.Equal(4, enemy.Health);
 
             Game.NewBattle(); // the opponent's Greater Grudge Bearer marks whoever strikes its side
             PlayableCard ally = Put(5, 0, 9), first = Put(2, 1, 5), second = Put(3, 1, 5), bystander = Put(1, 0, 5);
@@ -376,6 +380,8 @@ namespace MelnoTro.Tests
             Strike(second, ally);
             OpponentTurn();
             Assert.Equal((4, 4, 5), (first.Health, second.Health, bystander.Health));
+            PlayerTurn();
+            Assert.Equal((4, 4), (first.Health, second.Health));
         }
 
         [Fact]
@@ -432,8 +438,9 @@ namespace MelnoTro.Tests
             Assert.False(victim.HasAbility(Ability.Sharp));
 
             PlayableCard opponentThief = Put(6, 0, 1, SigilThief.ability), flier = Put(2, 0, 1, Ability.Flying);
+            PlayerTurn();                                 // only at its owner's upkeep
             Assert.True(flier.HasAbility(Ability.Flying));
-            PlayerTurn();
+            OpponentTurn();
             Assert.True(opponentThief.HasAbility(Ability.Flying));
             Assert.False(flier.HasAbility(Ability.Flying));
         }

@@ -215,11 +215,9 @@ namespace MelnoTroAch
                                     // at least 0.
                                     if(MelnoTro.SigilSetupUtility.cardRareNames.Count >= 20)
                                     {
-                                        // Compares how many learned names start with Sauria_
-                                        // against the size of the rare list. For example, a rare
-                                        // list of 24 names needs at least 24 learned Sauria_
-                                        // cards.
-                                        if(ProgressionData.Data.learnedCards.FindAll(x => x.StartsWith("Sauria_")).Count >= MelnoTro.SigilSetupUtility.cardRareNames.Count)
+                                        // Compares how many learned names are on the rare list
+                                        // against its size, so every rare card must be learned.
+                                        if(ProgressionData.Data.learnedCards.FindAll(x => MelnoTro.SigilSetupUtility.cardRareNames.Contains(x)).Count >= MelnoTro.SigilSetupUtility.cardRareNames.Count)
                                         {
                                             AchievementsMain.Unlocked(AchievementsSaveMain.Cards2, AchievementsMain.Cards2);
                                         }
@@ -231,7 +229,7 @@ namespace MelnoTroAch
                                     // comparison, this time against the common list, for Cards3.
                                     if (MelnoTro.SigilSetupUtility.cardChoiceNames.Count >= 20)
                                     {
-                                        if (ProgressionData.Data.learnedCards.FindAll(x => x.StartsWith("Sauria_")).Count >= MelnoTro.SigilSetupUtility.cardChoiceNames.Count)
+                                        if (ProgressionData.Data.learnedCards.FindAll(x => MelnoTro.SigilSetupUtility.cardChoiceNames.Contains(x)).Count >= MelnoTro.SigilSetupUtility.cardChoiceNames.Count)
                                         {
                                             AchievementsMain.Unlocked(AchievementsSaveMain.Cards3, AchievementsMain.Cards3);
                                         }

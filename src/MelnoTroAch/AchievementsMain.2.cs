@@ -182,18 +182,18 @@ namespace MelnoTroAch
                             if (!String.IsNullOrEmpty(card.name))
                                 if (card.name.StartsWith("Sauria_"))
                                 {
-                                    // Both collection checks compare the number of learned
-                                    // "Sauria_" names against the list size, and require a list of
+                                    // Both collection checks compare the number of learned names
+                                    // on the list against the list size, and require a list of
                                     // at least 20 so a short or half-built list cannot grant them.
                                     if (!AchievementsSaveMain.CheckAchievement(AchievementsMain.Cards2))
                                         if (SigilSetupUtility.cardRareNames.Count >= 20)
-                                            if (ProgressionData.Data.learnedCards.FindAll(x => x.StartsWith("Sauria_")).Count
+                                            if (ProgressionData.Data.learnedCards.FindAll(x => SigilSetupUtility.cardRareNames.Contains(x)).Count
                                                 >= SigilSetupUtility.cardRareNames.Count)
                                                 AchievementsMain.Unlocked(AchievementsSaveMain.Cards2, AchievementsMain.Cards2);
 
                                     if (!AchievementsSaveMain.CheckAchievement(AchievementsMain.Cards3))
                                         if (SigilSetupUtility.cardChoiceNames.Count >= 20)
-                                            if (ProgressionData.Data.learnedCards.FindAll(x => x.StartsWith("Sauria_")).Count
+                                            if (ProgressionData.Data.learnedCards.FindAll(x => SigilSetupUtility.cardChoiceNames.Contains(x)).Count
                                                 >= SigilSetupUtility.cardChoiceNames.Count)
                                                 AchievementsMain.Unlocked(AchievementsSaveMain.Cards3, AchievementsMain.Cards3);
                                 }
@@ -449,8 +449,8 @@ namespace MelnoTroAch
             foreach (Achievement achievement in new List<Achievement>()
             {
                 Grudged, Bone, HelpedBigAl, GainedIndominus, MonsterSpino, Stoke, Homo, Dilo,
-                FRex, Philo, FRex, Territory, Can, Health, Attack, Raptor, Secret, Big, Godzilla, Throw,
-                JP, Hybrid, Decks1, Decks2, Decks, Cost, Bleed
+                FRex, Philo, GrudgedMiddle, Territory, Can, Health, Attack, Raptor, Secret, Big, Godzilla, Throw,
+                JP, Hybrid, Decks1, Decks2, Decks, Cost, Bleed, Cards2, Cards3
             })
             {
                 if (!AchievementsSaveMain.CheckAchievement(achievement))

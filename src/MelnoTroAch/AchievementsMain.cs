@@ -181,7 +181,7 @@ namespace MelnoTroAch
             // Starts as true, and any achievement not yet recorded clears it. The loop never stops
             // early, so every entry is checked.
             bool val = true;
-            foreach (var val2 in new List<Achievement> { Grudged, Bone, HelpedBigAl, GainedIndominus, MonsterSpino, Stoke, Homo, Dilo, FRex, Philo, FRex, Territory, Can, Health, Attack, Raptor, Secret, Big, Godzilla, Throw, JP, Hybrid, Decks1, Decks2, Decks, Cost, Bleed, Graze, Money })
+            foreach (var val2 in new List<Achievement> { Grudged, Bone, HelpedBigAl, GainedIndominus, MonsterSpino, Stoke, Homo, Dilo, FRex, Philo, GrudgedMiddle, Territory, Can, Health, Attack, Raptor, Secret, Big, Godzilla, Throw, JP, Hybrid, Decks1, Decks2, Decks, Cost, Bleed, Graze, Money, Cards2, Cards3 })
             {
                 if (!AchievementsSaveMain.CheckAchievement(val2))
                 {
