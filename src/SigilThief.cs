@@ -1,6 +1,6 @@
 /*
  * Lets a card take one ability from the card facing it, then switch its own sigil off. The steal
- * is attempted on resolve and again at each of its owner's upkeeps while the conditions hold. Activate
+ * is attempted on resolve and again at its owner's upkeeps while the conditions hold. Activate
  * plays the effects, and ChooseAbility does the transfer with temporary mods: it adds the stolen
  * ability to this card and negates it on the victim. Negation of this sigil is kept in one mod
  * tagged by singletonId, so repeated steals reuse that mod instead of stacking new ones.
