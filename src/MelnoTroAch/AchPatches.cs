@@ -97,14 +97,14 @@ namespace MelnoTroAch
         {
             // Fills JPList before the loop reads it.
             MelnoTro.Plugin.CreateJPList();
-            int actk = 0;
-            foreach (string val in MelnoTro.Plugin.JPList)
+            int matchCount = 0;
+            foreach (string cardName in MelnoTro.Plugin.JPList)
             {
-                actk += CheckJP(deck, val);
+                matchCount += CheckJP(deck, cardName);
             }
             // For example, a deck holding 7 of the listed names totals 7 and passes, even if one
             // of them is present in three copies. A deck holding 6 names returns false.
-            if (actk >= 7)
+            if (matchCount >= 7)
             {
                 return true;
             }

@@ -420,15 +420,15 @@ namespace MelnoTroAch
             {
                 // Picks the first deck whose name contains this text; if none is registered the
                 // step does nothing.
-                StarterDeckManager.FullStarterDeck fullStarterDeck = StarterDeckManager.AllDecks.FirstOrDefault((StarterDeckManager.FullStarterDeck x) => x.Info.name.Contains("IndominusDeckSauria"));
-                if (fullStarterDeck != null)
-                    fullStarterDeck.UnlockLevel = 0;
+                StarterDeckManager.FullStarterDeck indominusDeck = StarterDeckManager.AllDecks.FirstOrDefault((StarterDeckManager.FullStarterDeck x) => x.Info.name.Contains("IndominusDeckSauria"));
+                if (indominusDeck != null)
+                    indominusDeck.UnlockLevel = 0;
 
                 if (AchievementsSaveMain.Raptor)
                 {
-                    StarterDeckManager.FullStarterDeck fullStarterDeck2 = StarterDeckManager.AllDecks.FirstOrDefault((StarterDeckManager.FullStarterDeck x) => x.Info.name.Contains("SecretDeckSauria"));
-                    if (fullStarterDeck2 != null)
-                        fullStarterDeck2.UnlockLevel = 0;
+                    StarterDeckManager.FullStarterDeck secretDeck = StarterDeckManager.AllDecks.FirstOrDefault((StarterDeckManager.FullStarterDeck x) => x.Info.name.Contains("SecretDeckSauria"));
+                    if (secretDeck != null)
+                        secretDeck.UnlockLevel = 0;
                 }
             }
         }
@@ -445,7 +445,7 @@ namespace MelnoTroAch
         /// </summary>
         public static bool CheckAll()
         {
-            bool check = true;
+            bool allUnlocked = true;
             foreach (Achievement achievement in new List<Achievement>()
             {
                 Grudged, Bone, HelpedBigAl, GainedIndominus, MonsterSpino, Stoke, Homo, Dilo,
@@ -454,9 +454,9 @@ namespace MelnoTroAch
             })
             {
                 if (!AchievementsSaveMain.CheckAchievement(achievement))
-                    check = false;
+                    allUnlocked = false;
             }
-            return check;
+            return allUnlocked;
         }
 
         /// <summary>

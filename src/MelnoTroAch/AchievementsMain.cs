@@ -152,17 +152,17 @@ namespace MelnoTroAch
             {
                 // Decks are found by a substring of their name. FirstOrDefault returns null when
                 // no such deck is registered, and the null check then skips it.
-                StarterDeckManager.FullStarterDeck val = StarterDeckManager.AllDecks.FirstOrDefault(x => x.Info.name.Contains("IndominusDeckSauria"));
-                if(val != null)
+                StarterDeckManager.FullStarterDeck indominusDeck = StarterDeckManager.AllDecks.FirstOrDefault(x => x.Info.name.Contains("IndominusDeckSauria"));
+                if(indominusDeck != null)
                 {
-                    val.UnlockLevel = 0;
+                    indominusDeck.UnlockLevel = 0;
                 }
                 if (AchievementsSaveMain.Raptor)
                 {
-                    StarterDeckManager.FullStarterDeck val2 = StarterDeckManager.AllDecks.FirstOrDefault(x => x.Info.name.Contains("SecretDeckSauria"));
-                    if (val2 != null)
+                    StarterDeckManager.FullStarterDeck secretDeck = StarterDeckManager.AllDecks.FirstOrDefault(x => x.Info.name.Contains("SecretDeckSauria"));
+                    if (secretDeck != null)
                     {
-                        val2.UnlockLevel = 0;
+                        secretDeck.UnlockLevel = 0;
                     }
                 }
             }
@@ -180,15 +180,15 @@ namespace MelnoTroAch
         {
             // Starts as true, and any achievement not yet recorded clears it. The loop never stops
             // early, so every entry is checked.
-            bool val = true;
-            foreach (var val2 in new List<Achievement> { Grudged, Bone, HelpedBigAl, GainedIndominus, MonsterSpino, Stoke, Homo, Dilo, FRex, Philo, GrudgedMiddle, Territory, Can, Health, Attack, Raptor, Secret, Big, Godzilla, Throw, JP, Hybrid, Decks1, Decks2, Decks, Cost, Bleed, Graze, Money, Cards2, Cards3 })
+            bool allUnlocked = true;
+            foreach (var achievement in new List<Achievement> { Grudged, Bone, HelpedBigAl, GainedIndominus, MonsterSpino, Stoke, Homo, Dilo, FRex, Philo, GrudgedMiddle, Territory, Can, Health, Attack, Raptor, Secret, Big, Godzilla, Throw, JP, Hybrid, Decks1, Decks2, Decks, Cost, Bleed, Graze, Money, Cards2, Cards3 })
             {
-                if (!AchievementsSaveMain.CheckAchievement(val2))
+                if (!AchievementsSaveMain.CheckAchievement(achievement))
                 {
-                    val = false;
+                    allUnlocked = false;
                 }
             }
-            return val;
+            return allUnlocked;
         }
         /// <summary>
         /// Builds the name lists that SetCardLearned measures. Lists that already exist are kept,
