@@ -41,7 +41,7 @@ namespace MelnoTro
             Singleton<ViewManager>.Instance.Controller.LockState = ViewLockState.Locked;
             // Targets are looked up by name from CardLoader, so the price and eligibility use the
             // base card's costs, not any in-battle changes to this instance.
-            yield return Singleton<BoardManager>.Instance.ChooseTarget(Singleton<BoardManager>.Instance.GetSlots(base.Card.OpponentCard), Singleton<BoardManager>.Instance.GetSlots(base.Card.OpponentCard).FindAll((CardSlot x) => x.Card != null && !x.Card.HasTrait(Trait.Terrain) && !x.Card.HasTrait(Trait.Pelt) && CheckCostInfo(CardLoader.GetCardByName(x.Card.Info.name))), new Action<CardSlot>(this.CardSelected), new Action<CardSlot>(this.InvalidTargetSelected), new Action<CardSlot>(this.CursotEnteredSlot), () => false, CursorType.Target);
+            yield return Singleton<BoardManager>.Instance.ChooseTarget(Singleton<BoardManager>.Instance.GetSlots(base.Card.OpponentCard), Singleton<BoardManager>.Instance.GetSlots(base.Card.OpponentCard).FindAll((CardSlot x) => x.Card != null && !x.Card.HasTrait(Trait.Terrain) && !x.Card.HasTrait(Trait.Pelt) && CheckCostInfo(CardLoader.GetCardByName(x.Card.Info.name))), new Action<CardSlot>(this.CardSelected), new Action<CardSlot>(this.InvalidTargetSelected), new Action<CardSlot>(this.CursorEnteredSlot), () => false, CursorType.Target);
             if (selcard != null)
             {
                 if (instanceTarget != null)
@@ -81,7 +81,7 @@ namespace MelnoTro
         /// The previous marker shrinks and is destroyed in its own captured copy, so reassigning
         /// instanceTarget below cannot make the tween destroy the new marker.
         /// </summary>
-        private void CursotEnteredSlot(CardSlot slot)
+        private void CursorEnteredSlot(CardSlot slot)
         {
 
             if (instanceTarget != null)

@@ -30,7 +30,7 @@ namespace MelnoTro
 
         /// <summary>
         /// Marker prefab shared by all instances; Activate loads it on first use and
-        /// CursotEnteredSlot clones it over hovered slots.
+        /// CursorEnteredSlot clones it over hovered slots.
         /// </summary>
         public static GameObject target;
 
@@ -90,7 +90,7 @@ namespace MelnoTro
             AudioController.Instance.PlaySound2D("toneless_negate", MixerGroup.TableObjectsSFX, 0.2f);
         }
 
-        private void CursotEnteredSlot(CardSlot slot)
+        private void CursorEnteredSlot(CardSlot slot)
         {
             if (instanceTarget != null)
             {
@@ -248,7 +248,7 @@ namespace MelnoTro
             // allSlots lets the cursor cross every facing slot, while only validSlots accept a
             // pick; the rest trigger InvalidTargetSelected.
             List<CardSlot> validSlots = Singleton<BoardManager>.Instance.GetSlots(Card.OpponentCard).FindAll(x => x.Card != null && !INSC.HasTrait(x.Card, Trait.Terrain) && !INSC.HasTrait(x.Card, Trait.PlayerOnly) && CheckCostInfo(CardLoader.GetCardByName(x.Card.Info.name)));
-            yield return Singleton<BoardManager>.Instance.ChooseTarget(allSlots, validSlots, CardSelected, InvalidTargetSelected, CursotEnteredSlot, () => false, CursorType.Target);
+            yield return Singleton<BoardManager>.Instance.ChooseTarget(allSlots, validSlots, CardSelected, InvalidTargetSelected, CursorEnteredSlot, () => false, CursorType.Target);
             if (selcard != null)
             {
                 if (instanceTarget != null)

@@ -54,7 +54,7 @@ namespace MelnoTro
 			List<CardSlot> usableCards = BoardManager.Instance.AllSlotsCopy.FindAll((CardSlot x) => (x.Card != null && x.Card != base.Card) && x.Card.OpponentCard == Card.OpponentCard);
 			// Every slot stays hoverable so the marker follows the cursor; picks outside the valid
 			// list only play the negate sound.
-			yield return boardManager.ChooseTarget(playableCards, usableCards, new Action<CardSlot>(CardSelected), new Action<CardSlot>(InvalidTargetSelected), new Action<CardSlot>(CursotEnteredSlot), () => false, CursorType.Target);
+			yield return boardManager.ChooseTarget(playableCards, usableCards, new Action<CardSlot>(CardSelected), new Action<CardSlot>(InvalidTargetSelected), new Action<CardSlot>(CursorEnteredSlot), () => false, CursorType.Target);
 			if (recentlySelected != null && recentlySelected.Card != null)
 			{
 				Vector3 position = recentlySelected.Card.transform.position;
@@ -73,7 +73,7 @@ namespace MelnoTro
 				// Taken after the first pick, so only slots empty at that moment are valid
 				// destinations.
 				List<CardSlot> playableCards2 = BoardManager.Instance.AllSlotsCopy.FindAll((CardSlot x) => x.Card == null);
-				yield return boardManager.ChooseTarget(playableCards, playableCards2, new Action<CardSlot>(CardSelected2), new Action<CardSlot>(InvalidTargetSelected), new Action<CardSlot>(CursotEnteredSlot2), () => false, CursorType.Target);
+				yield return boardManager.ChooseTarget(playableCards, playableCards2, new Action<CardSlot>(CardSelected2), new Action<CardSlot>(InvalidTargetSelected), new Action<CardSlot>(CursorEnteredSlot2), () => false, CursorType.Target);
 				// The destination is rechecked as still empty before moving, since the card only
 				// moves into a free slot.
 				if (recentlySelected2 != null && recentlySelected2.Card == null)
@@ -123,7 +123,7 @@ namespace MelnoTro
 		/// Each hover shrinks and destroys the previous marker before placing a new one above the
 		/// hovered slot.
 		/// </summary>
-		private void CursotEnteredSlot(CardSlot slot)
+		private void CursorEnteredSlot(CardSlot slot)
 		{
 			if(instanceTarget != null)
 			{
@@ -145,7 +145,7 @@ namespace MelnoTro
 		{
 			recentlySelected2 = slot;
 		}
-		private void CursotEnteredSlot2(CardSlot slot)
+		private void CursorEnteredSlot2(CardSlot slot)
 		{
 			if (instanceTarget2 != null)
 			{

@@ -94,7 +94,7 @@ namespace MelnoTro
         /// Hover callback: shrinks away the old marker and spawns a new one 0.25 units above the
         /// hovered slot.
         /// </summary>
-        private void CursotEnteredSlot(CardSlot slot)
+        private void CursorEnteredSlot(CardSlot slot)
         {
             if (instanceTarget != null)
             {
@@ -148,7 +148,7 @@ namespace MelnoTro
             // card's side.
             List<CardSlot> validSlots = Singleton<BoardManager>.Instance.AllSlotsCopy.FindAll((CardSlot x) => x.Card != null && x.Card != Card && x.Card.OpponentCard == Card.OpponentCard);
 
-            yield return instance.ChooseTarget(allSlotsCopy, validSlots, CardSelected, InvalidTargetSelected, CursotEnteredSlot, () => false, CursorType.Target);
+            yield return instance.ChooseTarget(allSlotsCopy, validSlots, CardSelected, InvalidTargetSelected, CursorEnteredSlot, () => false, CursorType.Target);
 
             // Goes on only if a slot was picked and it still holds a card.
             if (recentlySelected != null && recentlySelected.Card != null)
@@ -170,7 +170,7 @@ namespace MelnoTro
 
                 // Any empty slot on either side is a valid destination.
                 List<CardSlot> validSlots2 = BoardManager.Instance.AllSlotsCopy.FindAll((CardSlot x) =>  x.Card == null);
-                yield return instance.ChooseTarget(allSlotsCopy, validSlots2, CardSelected2, InvalidTargetSelected, CursotEnteredSlot2, () => false, CursorType.Target);
+                yield return instance.ChooseTarget(allSlotsCopy, validSlots2, CardSelected2, InvalidTargetSelected, CursorEnteredSlot2, () => false, CursorType.Target);
 
                 // Moves the card only if the destination is still empty; otherwise the card is
                 // tweened back to its saved position.
@@ -220,10 +220,10 @@ namespace MelnoTro
         }
 
         /// <summary>
-        /// Same as CursotEnteredSlot, but it uses target2 and tracks instanceTarget2, so the
+        /// Same as CursorEnteredSlot, but it uses target2 and tracks instanceTarget2, so the
         /// markers of the two passes are kept apart.
         /// </summary>
-        private void CursotEnteredSlot2(CardSlot slot)
+        private void CursorEnteredSlot2(CardSlot slot)
         {
             if (instanceTarget2 != null)
             {

@@ -18,9 +18,9 @@ namespace MelnoTro {
 					if (slot && slot.Card != null && slot.Card.Info.HasAbility(KindredPower.ability)) {
 						// A card with no tribes shares none. Two KindredPower tribe-mates give a
 						// third card +2, and each of them gets +1 from the other.
-						bool hasTribe = slot.Card.Info.tribes.Any(__instance.Info.tribes.Contains);
+						bool sharesTribe = slot.Card.Info.tribes.Any(__instance.Info.tribes.Contains);
 						
-						if (slot.Card != __instance && hasTribe)
+						if (slot.Card != __instance && sharesTribe)
 							__result++;
 					}
 				}

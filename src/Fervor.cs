@@ -46,13 +46,13 @@ namespace MelnoTro
                 // permanent info.
                 Card.temporaryMods.Add(new CardModificationInfo(1,0));
                 Card.OnStatsChanged();
-                ((DiskCardGame.Card)Card).Anim.StrongNegationEffect();
+                Card.Anim.StrongNegationEffect();
                 yield return new WaitForSeconds(0.25f);
                 yield return LearnAbility(0.4f);
                 yield return new WaitForSeconds(0.1f);
             }
             else if (turn < 3)
-                ((DiskCardGame.Card)Card).Anim.LightNegationEffect();
+                Card.Anim.LightNegationEffect();
             yield break;
         }
         public override bool RespondsToTurnEnd(bool playerTurnEnd) 

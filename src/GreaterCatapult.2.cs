@@ -46,12 +46,12 @@ namespace MelnoTro
             // default mode and unlocks it.
             ViewManager.Instance.Controller.LockState = ViewLockState.Locked;
             var instance = BoardManager.Instance;
-            var list = BoardManager.Instance.AllSlotsCopy;
+            var allSlotsCopy = BoardManager.Instance.AllSlotsCopy;
             // The first pick is limited to occupied slots on this card's own side, excluding this
             // card.
             var validTargets = Singleton<BoardManager>.Instance.AllSlotsCopy.FindAll(x =>
                 x.Card != null && x.Card != Card && x.Card.OpponentCard == Card.OpponentCard);
-            yield return instance.ChooseTarget(list, validTargets, CardSelected, InvalidTargetSelected, CursotEnteredSlot,
+            yield return instance.ChooseTarget(allSlotsCopy, validTargets, CardSelected, InvalidTargetSelected, CursorEnteredSlot,
                 () => false, CursorType.Target);
             if (recentlySelected != null && recentlySelected.Card != null)
             {
@@ -71,11 +71,11 @@ namespace MelnoTro
                         ResourceBank.Get<GameObject>("Prefabs/Cards/SpecificCardModels/CannonTargetIcon");
                 // The second pick allows any empty slot on either side, plus slots holding an
                 // enemy card. Occupied friendly slots are never valid landing spots.
-                var list2 =
+                var validDestinations =
                     Singleton<BoardManager>.Instance.AllSlotsCopy.FindAll(x => x.Card == null);
-                list2.AddRange(Singleton<BoardManager>.Instance.AllSlotsCopy.FindAll(x =>
+                validDestinations.AddRange(Singleton<BoardManager>.Instance.AllSlotsCopy.FindAll(x =>
                     x.Card != null && x.Card.OpponentCard != Card.OpponentCard));
-                yield return instance.ChooseTarget(list, list2, CardSelected2, InvalidTargetSelected, CursotEnteredSlot2,
+                yield return instance.ChooseTarget(allSlotsCopy, validDestinations, CardSelected2, InvalidTargetSelected, CursorEnteredSlot2,
                     () => false, CursorType.Target);
                 if (recentlySelected2 != null)
                 {
@@ -173,7 +173,7 @@ namespace MelnoTro
             AudioController.Instance.PlaySound2D("toneless_negate", MixerGroup.GBCSFX, 0.2f);
         }
 
-        private void CursotEnteredSlot(CardSlot slot)
+        private void CursorEnteredSlot(CardSlot slot)
         {
             // The old marker is captured in a local before shrinking. The destroy callback then
             // removes that marker rather than the new one stored in the field below.
@@ -194,7 +194,7 @@ namespace MelnoTro
             recentlySelected2 = slot;
         }
 
-        private void CursotEnteredSlot2(CardSlot slot)
+        private void CursorEnteredSlot2(CardSlot slot)
         {
             if (instanceTarget2 != null)
             {

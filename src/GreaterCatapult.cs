@@ -56,7 +56,7 @@ namespace MelnoTro
 		/// local copy makes the destroy callback remove that old marker, not whatever
 		/// instanceTarget holds once the tween ends.
 		/// </summary>
-		private void CursotEnteredSlot(CardSlot slot)
+		private void CursorEnteredSlot(CardSlot slot)
 		{
 			if (instanceTarget != null)
 			{
@@ -83,8 +83,8 @@ namespace MelnoTro
 			List<CardSlot> slots = Singleton<BoardManager>.Instance.AllSlotsCopy;
 			// Valid first picks are occupied slots whose card is on this card's side, excluding
 			// this card itself.
-			List<CardSlot> validboi = Singleton<BoardManager>.Instance.AllSlotsCopy.FindAll(x => x.Card == null || x.Card == base.Card ? false : x.Card.OpponentCard == base.Card.OpponentCard);
-			yield return bm.ChooseTarget(slots, validboi, new Action<CardSlot>(CardSelected), new Action<CardSlot>(InvalidTargetSelected), new Action<CardSlot>(CursotEnteredSlot), delegate { return false; }, CursorType.Sacrifice);
+			List<CardSlot> validTargets = Singleton<BoardManager>.Instance.AllSlotsCopy.FindAll(x => x.Card == null || x.Card == base.Card ? false : x.Card.OpponentCard == base.Card.OpponentCard);
+			yield return bm.ChooseTarget(slots, validTargets, new Action<CardSlot>(CardSelected), new Action<CardSlot>(InvalidTargetSelected), new Action<CardSlot>(CursorEnteredSlot), delegate { return false; }, CursorType.Sacrifice);
 			// If nothing was picked, control skips straight to the shared cleanup.
 			if (recentlySelected != null && recentlySelected.Card != null)
 			{
@@ -97,9 +97,9 @@ namespace MelnoTro
 				// Destinations are every empty slot plus slots holding enemy cards. For a
 				// player-side thrower, that means any empty slot and the opponent's occupied ones;
 				// occupied slots on its own side are never offered.
-				List<CardSlot> banana = Singleton<BoardManager>.Instance.AllSlotsCopy.FindAll(x => x.Card == null);
-				banana.AddRange(Singleton<BoardManager>.Instance.AllSlotsCopy.FindAll(x => x.Card == null ? false : x.Card.OpponentCard != base.Card.OpponentCard));
-				yield return bm.ChooseTarget(slots, banana, new Action<CardSlot>(CardSelected2), new Action<CardSlot>(InvalidTargetSelected), new Action<CardSlot>(CursotEnteredSlot2), delegate { return false; }, CursorType.Sacrifice);
+				List<CardSlot> validDestinations = Singleton<BoardManager>.Instance.AllSlotsCopy.FindAll(x => x.Card == null);
+				validDestinations.AddRange(Singleton<BoardManager>.Instance.AllSlotsCopy.FindAll(x => x.Card == null ? false : x.Card.OpponentCard != base.Card.OpponentCard));
+				yield return bm.ChooseTarget(slots, validDestinations, new Action<CardSlot>(CardSelected2), new Action<CardSlot>(InvalidTargetSelected), new Action<CardSlot>(CursorEnteredSlot2), delegate { return false; }, CursorType.Sacrifice);
 				if (recentlySelected2 != null)
 				{
 					Check();
@@ -149,9 +149,9 @@ namespace MelnoTro
 		}
 		private void CardSelected2(CardSlot slot) => recentlySelected2 = slot;
 		/// <summary>
-		/// Same as CursotEnteredSlot, but for the second-round marker fields.
+		/// Same as CursorEnteredSlot, but for the second-round marker fields.
 		/// </summary>
-		private void CursotEnteredSlot2(CardSlot slot)
+		private void CursorEnteredSlot2(CardSlot slot)
 		{
 			if (instanceTarget2 != null)
 			{

@@ -39,9 +39,9 @@ namespace MelnoTro
 
 		public override IEnumerator OnUpkeep(bool playerUpkeep)
         {
-			List<CardSlot> list = Singleton<BoardManager>.Instance.GetSlots(Card.OpponentCard).FindAll(x => Util.CheckReal(x.Card, true) && x.Card.HasAbility(GrudgeTarget.ability));
+			List<CardSlot> markedSlots = Singleton<BoardManager>.Instance.GetSlots(Card.OpponentCard).FindAll(x => Util.CheckReal(x.Card, true) && x.Card.HasAbility(GrudgeTarget.ability));
 
-			if (list.Count > 0)
+			if (markedSlots.Count > 0)
 			{
 				// The flag is set only while the upkeep volley runs, so kills made in ordinary
 				// combat never count toward the achievement.
@@ -50,7 +50,7 @@ namespace MelnoTro
 				Singleton<ViewManager>.Instance.SwitchToView(View.Board, false, true);
 				// Four or more marked enemies at upkeep trigger the transformation before any
 				// attack is made.
-				if (list.Count >= 4)
+				if (markedSlots.Count >= 4)
                 {
 					yield return SwitchMicro();
                 }
@@ -68,17 +68,17 @@ namespace MelnoTro
 
 				// Stops the volley early if this card dies or leaves the board mid-loop; later
 				// marked targets then go unattacked this turn.
-				for (int i = 0; i < list.Count && Util.CheckReal(Card, true); i++)
+				for (int i = 0; i < markedSlots.Count && Util.CheckReal(Card, true); i++)
 				{
 					Card.Anim.StrongNegationEffect();
 					yield return PreSuccessfulTriggerSequence();
 					yield return new WaitForSeconds(0.1f);
 
-					// A target in the list may already have died from an earlier attack in this
+					// A target in the markedSlots may already have died from an earlier attack in this
 					// volley, so each slot is checked again before striking it.
-					if (Util.CheckReal(list[i].Card, true))
+					if (Util.CheckReal(markedSlots[i].Card, true))
                     {
-						yield return Util.AttackCard(Card.Slot, list[i], true);
+						yield return Util.AttackCard(Card.Slot, markedSlots[i], true);
 						yield return new WaitForSeconds(0.25f);
 						yield return LearnAbility(0.4f);
 					}
@@ -173,8 +173,7 @@ namespace MelnoTro
 				// so its buffs survive the transformation.
 				foreach (CardModificationInfo mod in Card.Info.Mods.FindAll(x => !x.nonCopyable))
 				{
-					CardModificationInfo copy = (CardModificationInfo)mod.Clone();
-					newInfo.Mods.Add(copy);
+					newInfo.Mods.Add((CardModificationInfo)mod.Clone());
 				}
 				yield return Card.TransformIntoCard(newInfo, null, null);
 

@@ -34,10 +34,10 @@ namespace MelnoTro
         public override bool RespondsToTurnEnd(bool playerTurnEnd)
         {
 			// Needs Health above 1 so the self-loss after healing never brings the bearer to zero.
-			bool flag = Util.CheckReal(Card, true, true) && Card.slot.IsPlayerSlot == playerTurnEnd && Card.Health > 1;
+			bool bearerCanGive = Util.CheckReal(Card, true, true) && Card.slot.IsPlayerSlot == playerTurnEnd && Card.Health > 1;
 			// Fires only if at least one other ally is strictly weaker; equal Health does not
 			// count.
-			return flag && Singleton<BoardManager>.Instance.GetSlots(!Card.OpponentCard).FindAll(x=>Util.CheckReal(x.Card, true, true) && x.Card != Card && x.Card.Health < Card.Health).Count > 0;
+			return bearerCanGive && Singleton<BoardManager>.Instance.GetSlots(!Card.OpponentCard).FindAll(x=>Util.CheckReal(x.Card, true, true) && x.Card != Card && x.Card.Health < Card.Health).Count > 0;
 
         }
 

@@ -25,18 +25,18 @@ public class GrievousDisplay : AbilityBehaviour
 		yield return PreSuccessfulTriggerSequence();
 		// Neighbours are taken from the slot the card died in, so both sides of the victim lose 1
 		// Power.
-		CardSlot temp = BoardManager.Instance.GetAdjacent(deathSlot, true);
-		if (temp != null && temp.Card != null)
+		CardSlot adjacentSlot = BoardManager.Instance.GetAdjacent(deathSlot, true);
+		if (adjacentSlot != null && adjacentSlot.Card != null)
 		{
-			temp.Card.Anim.NegationEffect(true);
+			adjacentSlot.Card.Anim.NegationEffect(true);
 			// Temporary mods last only for the current battle; Power can fall to zero or below.
-			temp.Card.AddTemporaryMod(new CardModificationInfo(-1, 0));
+			adjacentSlot.Card.AddTemporaryMod(new CardModificationInfo(-1, 0));
 		}
-		temp = BoardManager.Instance.GetAdjacent(deathSlot, false);
-		if (temp != null && temp.Card != null)
+		adjacentSlot = BoardManager.Instance.GetAdjacent(deathSlot, false);
+		if (adjacentSlot != null && adjacentSlot.Card != null)
 		{
-			temp.Card.Anim.NegationEffect(true);
-			temp.Card.AddTemporaryMod(new CardModificationInfo(-1, 0));
+			adjacentSlot.Card.Anim.NegationEffect(true);
+			adjacentSlot.Card.AddTemporaryMod(new CardModificationInfo(-1, 0));
 		}
 		yield return LearnAbility(0.25f);
 		yield break;

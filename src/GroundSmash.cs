@@ -96,10 +96,10 @@ namespace MelnoTro
         public IEnumerator Activate(PlayableCard card, CardSlot newSlot)
         {
             AudioController.Instance.PlaySound3D("sauria_quake", MixerGroup.TableObjectsSFX,
-               ((Component)card).transform.position, 1, 0f, null, null, null, null, false);
+               card.transform.position, 1, 0f, null, null, null, null, false);
             Singleton<CameraEffects>.Instance.Shake(0.5f, 0.3f);
             Singleton<TableVisualEffectsManager>.Instance.ThumpTable(0.7f);
-            ((Card)card).Anim.StrongNegationEffect();
+            card.Anim.StrongNegationEffect();
             int damageFormula = card.Attack;
             if (damageFormula < 1)
                 damageFormula = 1;
@@ -113,7 +113,7 @@ namespace MelnoTro
                 {
                     if (Util.CheckReal(list[i].Card))
                     {
-                        ((Card)list[i].Card).Anim.StrongNegationEffect();
+                        list[i].Card.Anim.StrongNegationEffect();
                         yield return list[i].Card.TakeDamage(damageFormula, card);
                     }
                 }

@@ -45,41 +45,40 @@ namespace MelnoTro
                 if (Singleton<TurnManager>.Instance.TurnNumber <= 7 && Singleton<BoardManager>.Instance.OpponentSlotsCopy.Exists(x => Singleton<BoardManager>.Instance.GetCardQueuedForSlot(x) == null))
                 {
                     Card.Anim.StrongNegationEffect();
-                    PlayableCard NewCard = CardSpawner.SpawnPlayableCard(Card.Info.Clone() as CardInfo);
-                    NewCard.SetIsOpponentCard(true);
-                    Singleton<TurnManager>.Instance.Opponent.ModifyQueuedCard(NewCard);
-                    Singleton<BoardManager>.Instance.QueueCardForSlot(NewCard, Singleton<BoardManager>.Instance.OpponentSlotsCopy.FindAll(x => Singleton<BoardManager>.Instance.GetCardQueuedForSlot(x) == null).SeededRandomElement());
-                    Singleton<TurnManager>.Instance.Opponent.Queue.Add(NewCard);
+                    PlayableCard newCard = CardSpawner.SpawnPlayableCard(Card.Info.Clone() as CardInfo);
+                    newCard.SetIsOpponentCard(true);
+                    Singleton<TurnManager>.Instance.Opponent.ModifyQueuedCard(newCard);
+                    Singleton<BoardManager>.Instance.QueueCardForSlot(newCard, Singleton<BoardManager>.Instance.OpponentSlotsCopy.FindAll(x => Singleton<BoardManager>.Instance.GetCardQueuedForSlot(x) == null).SeededRandomElement());
+                    Singleton<TurnManager>.Instance.Opponent.Queue.Add(newCard);
                 }
             }
             else
             {  
-                List<CardSlot> list = Singleton<BoardManager>.Instance.playerSlots.FindAll(x => x.Card == null);
+                List<CardSlot> emptySlots = Singleton<BoardManager>.Instance.playerSlots.FindAll(x => x.Card == null);
                 // Matching is by Info.name alone, for both the hand and the deck.
-                List<PlayableCard> CompHand = Singleton<PlayerHand>.Instance.CardsInHand.FindAll(x => x.Info.name.Equals(Card.Info.name));
+                List<PlayableCard> handCards = Singleton<PlayerHand>.Instance.CardsInHand.FindAll(x => x.Info.name.Equals(Card.Info.name));
                 List<CardInfo> deckCards = Singleton<CardDrawPiles>.Instance.Deck.Cards.FindAll(x => x.name.Equals(Card.Info.name));
 
                 // The hand is tried first; at most one card is brought in per turn end.
-                if (CompHand.Count > 0 && list.Count >= 0)
+                if (handCards.Count > 0 && emptySlots.Count >= 0)
                 {
                     Card.Anim.StrongNegationEffect();
                    // RespondsToTurnEnd already required an empty slot on this side, so the list is
                    // not empty here.
-                   CardSlot empty = list.SeededRandomElement(-2);
-                    PlayableCard pcakenedcard = CompHand[0];
-                    yield return Singleton<PlayerHand>.Instance.PlayCardOnSlot(pcakenedcard, empty);
+                   CardSlot empty = emptySlots.SeededRandomElement(-2);
+                    yield return Singleton<PlayerHand>.Instance.PlayCardOnSlot(handCards[0], empty);
                     yield return LearnAbility(0.25f);
                     
                 }
                 else if (deckCards.Count > 0)
                 {
                     Card.Anim.StrongNegationEffect();
-                    CardInfo cardMimic = deckCards[0];
+                    CardInfo deckCard = deckCards[0];
                     Singleton<ViewManager>.Instance.SwitchToView(View.Hand, false, true);
                     (Singleton<CardDrawPiles>.Instance as CardDrawPiles3D).Pile.Draw();
                     // Draws that specific card rather than the top card; the deck copy goes to the
                     // hand, not to the board.
-                    yield return Singleton<CardDrawPiles>.Instance.DrawCardFromDeck(cardMimic);
+                    yield return Singleton<CardDrawPiles>.Instance.DrawCardFromDeck(deckCard);
                     yield return new WaitForSeconds(0.4f);
                     yield return LearnAbility(0.25f);
                     Singleton<ViewManager>.Instance.SwitchToView(View.Board, false, true);

@@ -41,7 +41,7 @@ namespace MelnoTro
         {
             // Damage without an attacking card gives a null source; already marked cards are
             // skipped so the mark is never added twice.
-            if ((UnityEngine.Object)source != (UnityEngine.Object)null && !source.HasAbility(GrudgeTarget.ability))
+            if (source != null && !source.HasAbility(GrudgeTarget.ability))
             {
                 yield return this.PreSuccessfulTriggerSequence();
                 source.AddTemporaryMod(new CardModificationInfo()

@@ -29,9 +29,9 @@ namespace MelnoTro
             var desc = "The value represented with this sigil will be equal to the number of opponent's creatures marked by Grudge Bearer sigils and the number of said creatures killed by the bearer of this sigil.";
             Type behavior = typeof(GrudgePowered);
             var metaCategories = new List<AbilityMetaCategory>() { AbilityMetaCategory.Part1Rulebook };
-            var val = SigilSetupUtility.MakeNewStatIcon(name, desc, behavior, Util.LoadTex("sauriagrudget_sig.png"), Util.LoadTex("sauriagrudget_sigp.png"), hasPixelIcon: false, metaCategories, "[creature]s power is equal to the number of opponent's creatures marked by Grudge Bearer sigils and the number of said creatures killed by [creature].");
+            var statIconInfo = SigilSetupUtility.MakeNewStatIcon(name, desc, behavior, Util.LoadTex("sauriagrudget_sig.png"), Util.LoadTex("sauriagrudget_sigp.png"), hasPixelIcon: false, metaCategories, "[creature]s power is equal to the number of opponent's creatures marked by Grudge Bearer sigils and the number of said creatures killed by [creature].");
             ability = SpecialTriggeredAbilityManager.Add("Sauria", "Grudge-Powered", typeof(GrudgePowered)).Id;
-            specialStatIcon = val.iconType;
+            specialStatIcon = statIconInfo.iconType;
         }
         public override int[] GetStatValues()
         {

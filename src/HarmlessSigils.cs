@@ -106,17 +106,17 @@ namespace MelnoTro
         {
             get
             {
-				CardInfo sciuroCard;
+				CardInfo boneCard;
 				// Uses the card named in the BelvavoBoneOverride extended property, or
 				// Belvavo_Bone when that property is absent.
 				if (this.Card.Info.GetExtendedProperty("BelvavoBoneOverride") != null)
-					sciuroCard = CardLoader.GetCardByName(this.Card.Info.GetExtendedProperty("BelvavoBoneOverride"));
+					boneCard = CardLoader.GetCardByName(this.Card.Info.GetExtendedProperty("BelvavoBoneOverride"));
 				else
-					sciuroCard = CardLoader.GetCardByName("Belvavo_Bone");
+					boneCard = CardLoader.GetCardByName("Belvavo_Bone");
 				// Attaches a modification built by Util.CondenseMods from the bearer and this
 				// ability before the card is handed out.
-				sciuroCard.mods.Add(Util.CondenseMods(base.Card, new List<Ability>() { Ability }, true));
-				return sciuroCard;
+				boneCard.mods.Add(Util.CondenseMods(base.Card, new List<Ability>() { Ability }, true));
+				return boneCard;
             }
         }
 

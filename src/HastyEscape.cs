@@ -45,7 +45,7 @@ namespace MelnoTro
                 // spawned copy.
                 List<CardModificationInfo> cardMods = new();
                 cardMods.AddRange(Card.temporaryMods);
-                int cardHealth = Card.Status.damageTaken;
+                int damageTaken = Card.Status.damageTaken;
                 Card.ExitBoard(0.25f, Vector3.zero);
                 yield return new WaitForSeconds(0.75f);
                 if (Singleton<ViewManager>.Instance.CurrentView != View.Hand) {
@@ -58,7 +58,7 @@ namespace MelnoTro
                     newCard.AddTemporaryMod(item);
                 // The spawned copy keeps the damage already taken, including the hit that
                 // triggered the escape.
-                newCard.Status.damageTaken = cardHealth;
+                newCard.Status.damageTaken = damageTaken;
                 yield return Singleton<PlayerHand>.Instance.AddCardToHand(newCard, CardSpawner.Instance.spawnedPositionOffset);
             }
         }

@@ -48,7 +48,7 @@ namespace MelnoTro
             yield return new WaitForSeconds(0.25f);
             // Valid targets are empty slots or the bearer's own slot; choosing the own slot still
             // counts as a move and uses up the turn's activation.
-            var selectSlotCoroutine = BoardManager.Instance.ChooseTarget(BoardManager.Instance.PlayerSlotsCopy, BoardManager.Instance.PlayerSlotsCopy.FindAll((CardSlot x) => x.Card == null || x.Card == base.Card), new Action<CardSlot>(this.CardSelected), new Action<CardSlot>(this.InvalidTargetSelected), new Action<CardSlot>(this.CursotEnteredSlot), () => false, cursorType: CursorType.Target);
+            var selectSlotCoroutine = BoardManager.Instance.ChooseTarget(BoardManager.Instance.PlayerSlotsCopy, BoardManager.Instance.PlayerSlotsCopy.FindAll((CardSlot x) => x.Card == null || x.Card == base.Card), new Action<CardSlot>(this.CardSelected), new Action<CardSlot>(this.InvalidTargetSelected), new Action<CardSlot>(this.CursorEnteredSlot), () => false, cursorType: CursorType.Target);
 
             // The prefab must be loaded before the selection starts, since entering a slot
             // instantiates it.
@@ -85,7 +85,7 @@ namespace MelnoTro
             AudioController.Instance.PlaySound2D("toneless_negate", MixerGroup.TableObjectsSFX, 0.20f, 0f, null, null, null, null, false);
         }
 
-        private void CursotEnteredSlot(CardSlot slot)
+        private void CursorEnteredSlot(CardSlot slot)
         {
             // Only one marker exists at a time; the previous one shrinks away before it is
             // replaced.

@@ -32,7 +32,7 @@ namespace MelnoTro
         public static Ability ability;
         /// <summary>
         /// Marker prefab shared by all instances, loaded lazily in Activate and cloned for each
-        /// hovered slot in CursotEnteredSlot.
+        /// hovered slot in CursorEnteredSlot.
         /// </summary>
         public static GameObject target;
 
@@ -65,7 +65,7 @@ namespace MelnoTro
         /// </summary>
         private GameObject instanceTarget;
 
-        private void CursotEnteredSlot(CardSlot slot)
+        private void CursorEnteredSlot(CardSlot slot)
         {
             // Shrinks the previous marker to zero over 0.1 seconds and destroys it when the tween
             // ends; the local copy keeps the callback bound to that marker even after the field is
@@ -106,7 +106,7 @@ namespace MelnoTro
                 target = ResourceBank.Get<GameObject>("Prefabs/Cards/SpecificCardModels/CannonTargetIcon");
             // Every player slot is offered, but only empty ones or the card's own slot are valid;
             // the callbacks record the pick, reject invalid slots and move the marker.
-            yield return bm.ChooseTarget(bm.PlayerSlotsCopy, bm.PlayerSlotsCopy.FindAll(x => x.Card == null || x.Card == base.Card), CardSelected, InvalidTargetSelected, CursotEnteredSlot, () => false, CursorType.Target);
+            yield return bm.ChooseTarget(bm.PlayerSlotsCopy, bm.PlayerSlotsCopy.FindAll(x => x.Card == null || x.Card == base.Card), CardSelected, InvalidTargetSelected, CursorEnteredSlot, () => false, CursorType.Target);
 
             if (instanceTarget != null)
             {

@@ -44,20 +44,20 @@ namespace MelnoTro
         public override IEnumerator OnOtherCardDealtDamage(PlayableCard attacker, int amount, PlayableCard target)
         {
             Card.Anim.StrongNegationEffect();
-            CardModificationInfo mod1 = null;
+            CardModificationInfo tempMod = null;
             // A MoveBeside ability on the bearer is negated only for the duration of the
-            // counterattack. Keeping the mod in mod1 lets exactly that instance be removed
+            // counterattack. Keeping the mod in tempMod lets exactly that instance be removed
             // afterwards, leaving any other mods in place.
             if (Card.HasAbility(Ability.MoveBeside))
             {
-                mod1 = new CardModificationInfo();
-                mod1.negateAbilities.Add(Ability.MoveBeside);
-                Card.AddTemporaryMod(mod1);
+                tempMod = new CardModificationInfo();
+                tempMod.negateAbilities.Add(Ability.MoveBeside);
+                Card.AddTemporaryMod(tempMod);
             }
             yield return Util.AttackCard(Card.Slot, attacker.Slot);
-            if (mod1 != null)
+            if (tempMod != null)
             {
-                Card.RemoveTemporaryMod(mod1);
+                Card.RemoveTemporaryMod(tempMod);
             }
             yield return new WaitForSeconds(0.25f);
             yield return LearnAbility(0.3f);

@@ -172,12 +172,12 @@ namespace MelnoTro
             {
                 // Each card first hops to the raised midpoint between its old and new slot, then
                 // AssignCardToSlot settles it.
-                Vector3 b = (card.Slot.transform.position + newSlot.transform.position) / 2f;
-                Tween.Position(card.transform, b + Vector3.up * 0.35f, 0.1f, 0f, Tween.EaseIn, Tween.LoopType.None, null, null, true);
+                Vector3 cardMidpoint = (card.Slot.transform.position + newSlot.transform.position) / 2f;
+                Tween.Position(card.transform, cardMidpoint + Vector3.up * 0.35f, 0.1f, 0f, Tween.EaseIn, Tween.LoopType.None, null, null, true);
                 if (target != null && newSlot.opposingSlot.Card == null)
                 {
-                    Vector3 a = (target.Slot.transform.position + newSlot.opposingSlot.transform.position) / 2f;
-                    Tween.Position(target.transform, a + Vector3.up * 0.35f, 0.1f, 0f, Tween.EaseIn, Tween.LoopType.None, null, null, true);
+                    Vector3 targetMidpoint = (target.Slot.transform.position + newSlot.opposingSlot.transform.position) / 2f;
+                    Tween.Position(target.transform, targetMidpoint + Vector3.up * 0.35f, 0.1f, 0f, Tween.EaseIn, Tween.LoopType.None, null, null, true);
                 }
                 yield return Singleton<BoardManager>.Instance.AssignCardToSlot(card, newSlot, 0.1f, null, true);
                 // The opposing card is dragged only if the slot across from the destination is

@@ -39,8 +39,8 @@ namespace MelnoTro
             // ones, which the poison would not kill.
             if (Card.Info.HasTrait(Trait.Terrain) || Card.HasAbility(Ability.Deathtouch))
             {
-                var slots2 = Singleton<BoardManager>.Instance.OpponentSlotsCopy.FindAll(x => Util.CheckReal(x.Card, true, true) && x.Card != this.Card && x.Card.HasAbility(Ability.MadeOfStone) == false);
-                slots.AddRange(slots2);
+                var opponentSlots = Singleton<BoardManager>.Instance.OpponentSlotsCopy.FindAll(x => Util.CheckReal(x.Card, true, true) && x.Card != this.Card && x.Card.HasAbility(Ability.MadeOfStone) == false);
+                slots.AddRange(opponentSlots);
             }
             return slots.Count > 0;
         }
@@ -66,19 +66,18 @@ namespace MelnoTro
             var slots = Singleton<BoardManager>.Instance.GetSlots(!Card.OpponentCard).FindAll(x => Util.CheckReal(x.Card, true, true) && x.Card != this.Card);
             if (Card.Info.HasTrait(Trait.Terrain) || Card.HasAbility(Ability.Deathtouch))
             {
-                var slots2 = Singleton<BoardManager>.Instance.OpponentSlotsCopy.FindAll(x => Util.CheckReal(x.Card, true, true) && x.Card != this.Card && x.Card.HasAbility(Ability.MadeOfStone) == false);
-                slots.AddRange(slots2);
+                var opponentSlots = Singleton<BoardManager>.Instance.OpponentSlotsCopy.FindAll(x => Util.CheckReal(x.Card, true, true) && x.Card != this.Card && x.Card.HasAbility(Ability.MadeOfStone) == false);
+                slots.AddRange(opponentSlots);
             }
-            var choice = Singleton<BoardManager>.Instance.ChooseTarget(
+            yield return Singleton<BoardManager>.Instance.ChooseTarget(
                 Singleton<BoardManager>.Instance.AllSlotsCopy,
                 slots,
                 new Action<CardSlot>(CardSelected),
                 new Action<CardSlot>(InvalidTargetSelected),
-                new Action<CardSlot>(CursotEnteredSlot),
+                new Action<CardSlot>(CursorEnteredSlot),
                 () => false,
                 CursorType.Target
                 );
-            yield return choice;
             // The last hover marker is still on the board after the choice and has to be shrunk
             // away here.
             if(instanceTarget != null)
@@ -120,7 +119,7 @@ namespace MelnoTro
             AudioController.Instance.PlaySound2D("toneless_negate", MixerGroup.TableObjectsSFX, 0.2f, 0f, null, null, null, null, false);
         }
 
-        void CursotEnteredSlot(CardSlot slot)
+        void CursorEnteredSlot(CardSlot slot)
         {
             // The previous marker is captured in a local so its delayed destroy does not remove
             // the new one.
@@ -188,20 +187,20 @@ namespace MelnoTro
             if (my_slots.Count <= 0)
                 yield break;
 
-            PlayableCard threat = null;
+            PlayableCard ally = null;
             foreach (var slot in my_slots)
             {
                 if (slot && slot.Card)
                 {
                     // Picks the ally with the most health; on a tie the earlier slot wins.
-                    if(threat == null || threat.Health < slot.Card.Health)
-                        threat = slot.Card;
+                    if(ally == null || ally.Health < slot.Card.Health)
+                        ally = slot.Card;
                 }
             }
 
             // Feeds only when that ally hits harder than this card, so a stronger copy keeps its
             // place.
-            if(threat != null && threat.Attack > this.Card.Attack)
+            if(ally != null && ally.Attack > this.Card.Attack)
             {
                 var origpos = this.Card.transform.position;
                 Singleton<ViewManager>.Instance.SwitchToView(View.Board, false, true);
@@ -210,11 +209,11 @@ namespace MelnoTro
                 offset *= 0.5f;
                 Tween.Position(this.Card.transform, this.Card.transform.position + offset * 2 + Vector3.up * 0.25f, 0.15f, 0f, Tween.EaseOut, Tween.LoopType.None, null, null, true);
                 yield return new WaitForSeconds(0.25f);
-                Tween.Position(this.Card.transform, threat.transform.position + Vector3.up * 0.1f, 0.25f, 0f, Tween.EaseLinear, Tween.LoopType.None, null, null, true);
+                Tween.Position(this.Card.transform, ally.transform.position + Vector3.up * 0.1f, 0.25f, 0f, Tween.EaseLinear, Tween.LoopType.None, null, null, true);
                 yield return new WaitForSeconds(0.1f);
                 UtilFunky.CreateBlood(this.Card.transform);
                 this.Card.Anim.PlaySacrificeSound();
-                yield return this.Card.Die(true, threat, true);
+                yield return this.Card.Die(true, ally, true);
 
                 if(!this.Card.Dead)
                     Tween.Position(this.Card.transform, origpos, 0.25f, 0f, Tween.EaseLinear, Tween.LoopType.None, null, null, true);

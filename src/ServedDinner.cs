@@ -110,7 +110,7 @@ namespace MelnoTro
 		/// Called each time the cursor enters a slot. It shrinks the old marker away and spawns a
 		/// new one 0.25 above the hovered slot.
 		/// </summary>
-		private void CursotEnteredSlot(CardSlot slot)
+		private void CursorEnteredSlot(CardSlot slot)
 		{
 			if (instanceTarget != null)
 			{
@@ -170,7 +170,7 @@ namespace MelnoTro
 			}
 			// The () => false argument never forces the choice to end early. The coroutine waits
 			// until the player picks a valid slot, and invalid picks only play the negate sound.
-			yield return Singleton<BoardManager>.Instance.ChooseTarget(allSlots, validSlots, new Action<CardSlot>(CardSelected), new Action<CardSlot>(InvalidTargetSelected), new Action<CardSlot>(CursotEnteredSlot), (() => false), CursorType.Target);
+			yield return Singleton<BoardManager>.Instance.ChooseTarget(allSlots, validSlots, new Action<CardSlot>(CardSelected), new Action<CardSlot>(InvalidTargetSelected), new Action<CardSlot>(CursorEnteredSlot), (() => false), CursorType.Target);
 			if (instanceTarget != null)
             {
 				Tween.LocalScale(instanceTarget.transform, Vector3.zero, 0.1f, 0, Tween.EaseIn, Tween.LoopType.None, null, () => UnityEngine.Object.Destroy(instanceTarget), true);
@@ -261,7 +261,7 @@ namespace MelnoTro
 				List<CardSlot> opSlots = Singleton<BoardManager>.Instance.OpponentSlotsCopy.FindAll(x => Util.CheckReal(x.Card) && x.Card != Card && !x.Card.HasAbility(Made.Ability.Protective));
 				validSlots.AddRange(opSlots);
 			}
-			yield return Singleton<BoardManager>.Instance.ChooseTarget(allSlots, validSlots, new Action<CardSlot>(CardSelected), new Action<CardSlot>(InvalidTargetSelected), new Action<CardSlot>(CursotEnteredSlot), (() => false), CursorType.Target);
+			yield return Singleton<BoardManager>.Instance.ChooseTarget(allSlots, validSlots, new Action<CardSlot>(CardSelected), new Action<CardSlot>(InvalidTargetSelected), new Action<CardSlot>(CursorEnteredSlot), (() => false), CursorType.Target);
 			if (instanceTarget != null)
 			{
 				Tween.LocalScale(instanceTarget.transform, Vector3.zero, 0.1f, 0, Tween.EaseIn, Tween.LoopType.None, null, () => UnityEngine.Object.Destroy(instanceTarget), true);

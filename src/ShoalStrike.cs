@@ -32,23 +32,23 @@ public class ShoalStrike : AbilityBehaviour
     }
     public override IEnumerator OnResolveOnBoard()
     {
-        List<CardSlot> list = Singleton<BoardManager>.Instance.GetSlots(Card.OpponentCard).FindAll((CardSlot x) => Util.CheckReal(x.Card, true, true) && x.Card.FaceDown);
+        List<CardSlot> faceDownSlots = Singleton<BoardManager>.Instance.GetSlots(Card.OpponentCard).FindAll((CardSlot x) => Util.CheckReal(x.Card, true, true) && x.Card.FaceDown);
         // Targets are captured as cards up front so later damage or deaths do not shift which
         // slots are visited.
-        List<PlayableCard> slotted = [];
-        foreach (CardSlot a in list)
+        List<PlayableCard> targets = [];
+        foreach (CardSlot slot in faceDownSlots)
         {
-            slotted.Add(a.Card);
+            targets.Add(slot.Card);
         }
         Singleton<ViewManager>.Instance.SwitchToView(View.Default, false, true);
         yield return LearnAbility(0.5f);
         // The loop stops once this card is no longer real, and each target is rechecked because
         // earlier hits may have removed it.
-        for (int i = 0; i < slotted.Count && Util.CheckReal(Card, true, true); i++)
+        for (int i = 0; i < targets.Count && Util.CheckReal(Card, true, true); i++)
         {
-            if (Util.CheckReal(slotted[i], true, true))
+            if (Util.CheckReal(targets[i], true, true))
             {
-                PlayableCard target = slotted[i];
+                PlayableCard target = targets[i];
                 yield return new WaitForSeconds(0.25f);
                 yield return PreSuccessfulTriggerSequence();
                 // The target is turned face-up before taking damage, so the hit lands on the
@@ -56,7 +56,7 @@ public class ShoalStrike : AbilityBehaviour
                 target.SetFaceDown(false, false);
                 target.UpdateFaceUpOnBoardEffects();
                 Card.Anim.LightNegationEffect();
-                Card.Anim.PlayAttackAnimation(false, slotted[i].Slot);
+                Card.Anim.PlayAttackAnimation(false, targets[i].Slot);
                 yield return new WaitForSeconds(0.2f);
                 yield return target.TakeDamage(1, Card);
                 target = null;

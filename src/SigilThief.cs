@@ -55,30 +55,30 @@ namespace MelnoTro
             // Prefers abilities this card lacks. If the victim has [Flying, Sharp] and this card
             // already has Flying, Sharp is taken. If the victim has only Flying, Flying is taken
             // anyway.
-            var cardList = card.AllAbilities(true).FindAll(x => !base.Card.HasAbility(x));
-            if (cardList.Count <= 0)
-            { cardList = card.AllAbilities(true); }
-            var pick = cardList[0];
-            var temporaryMods = new CardModificationInfo();
+            var candidates = card.AllAbilities(true).FindAll(x => !base.Card.HasAbility(x));
+            if (candidates.Count <= 0)
+            { candidates = card.AllAbilities(true); }
+            var pick = candidates[0];
+            var victimMod = new CardModificationInfo();
             // Reuses the mod tagged "Belvavo_Thief" if one exists. The tag is set after the mod is
             // added, which still works because the added object itself is modified.
-            var stupidModsList = base.Card.TemporaryMods.Find(x => x.singletonId == "Belvavo_Thief");
-            if (stupidModsList == null)
+            var thiefMod = base.Card.TemporaryMods.Find(x => x.singletonId == "Belvavo_Thief");
+            if (thiefMod == null)
             {
-                stupidModsList = new CardModificationInfo();
-                Card.AddTemporaryMod(stupidModsList);
-                stupidModsList.singletonId = "Belvavo_Thief";
+                thiefMod = new CardModificationInfo();
+                Card.AddTemporaryMod(thiefMod);
+                thiefMod.singletonId = "Belvavo_Thief";
             }
-            var modgood = new CardModificationInfo();
-            modgood.abilities.Add(pick);
-            Card.AddTemporaryMod(modgood);
-            temporaryMods.negateAbilities.Add(pick);
-            card.AddTemporaryMod(temporaryMods);
+            var stolenMod = new CardModificationInfo();
+            stolenMod.abilities.Add(pick);
+            Card.AddTemporaryMod(stolenMod);
+            victimMod.negateAbilities.Add(pick);
+            card.AddTemporaryMod(victimMod);
             card.RenderCard();
             // Adds the self-negation only once, however many times the steal runs.
-            if (stupidModsList != null && !stupidModsList.negateAbilities.Contains(ability))
+            if (thiefMod != null && !thiefMod.negateAbilities.Contains(ability))
             {
-                stupidModsList.negateAbilities.Add(ability);
+                thiefMod.negateAbilities.Add(ability);
                 Card.RenderCard();
             }
         }

@@ -94,10 +94,10 @@ namespace MelnoTro
             {
                 // Candidate slots are the empty ones on the side this card belongs to; the current
                 // slot is occupied, so it is never picked.
-                List<CardSlot> list = Singleton<BoardManager>.Instance.AllSlots.FindAll((CardSlot x) => x.IsPlayerSlot != base.Card.OpponentCard && x.Card == null);
-                if (list.Count > 0)
+                List<CardSlot> emptySlots = Singleton<BoardManager>.Instance.AllSlots.FindAll((CardSlot x) => x.IsPlayerSlot != base.Card.OpponentCard && x.Card == null);
+                if (emptySlots.Count > 0)
                 {
-                    CardSlot randomSlot = Util.SeededRandomElement(list, Util.GetRandomSeed());
+                    CardSlot randomSlot = Util.SeededRandomElement(emptySlots, Util.GetRandomSeed());
 
                     yield return PreSuccessfulTriggerSequence();
                     yield return Util.MoveCard(Card, randomSlot);

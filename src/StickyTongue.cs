@@ -26,14 +26,14 @@ public class StickyTongue : AbilityBehaviour
 	{
 		Singleton<ViewManager>.Instance.SwitchToView(View.Board, false, false);
 		yield return new WaitForSeconds(0.15f);
-		PlayableCard temp = null;
+		PlayableCard pulledCard = null;
 		// Pulls only into an empty opposing slot; an occupied slot just plays a failed-effect
 		// animation.
 		if (Card != null && Card.slot != null && Card.slot.opposingSlot != null)
 		{
 			if (Card.slot.opposingSlot.Card == null)
 			{
-				bool flag = false;
+				bool pulledFromQueue = false;
 				PlayableCard playableCard = null;
 				// The opponent's queue applies only when this card belongs to the player, and it
 				// takes priority over neighbours.
@@ -55,24 +55,24 @@ public class StickyTongue : AbilityBehaviour
 						// played a second time.
 						opponent.Queue.Remove(playableCard);
 						yield return LearnAbility(0.1f);
-						temp = playableCard;
-						flag = true;
+						pulledCard = playableCard;
+						pulledFromQueue = true;
 					}
 				}
-				if (!flag)
+				if (!pulledFromQueue)
 				{
-					CardSlot adjacent = BoardManager.Instance.GetAdjacent(Card.slot.opposingSlot, true);
-					CardSlot adjacent2 = BoardManager.Instance.GetAdjacent(Card.slot.opposingSlot, false);
+					CardSlot leftSlot = BoardManager.Instance.GetAdjacent(Card.slot.opposingSlot, true);
+					CardSlot rightSlot = BoardManager.Instance.GetAdjacent(Card.slot.opposingSlot, false);
 					yield return new WaitForSeconds(0.1f);
 					yield return PreSuccessfulTriggerSequence();
 					// The left side is checked before the right; Terrain cards are never pulled.
-					if (adjacent != null && adjacent.Card != null && !adjacent.Card.HasTrait(Trait.Terrain))
+					if (leftSlot != null && leftSlot.Card != null && !leftSlot.Card.HasTrait(Trait.Terrain))
 					{
-						playableCard = adjacent.Card;
+						playableCard = leftSlot.Card;
 					}
-					else if (adjacent2 != null && adjacent2.Card != null && !adjacent2.Card.HasTrait(Trait.Terrain))
+					else if (rightSlot != null && rightSlot.Card != null && !rightSlot.Card.HasTrait(Trait.Terrain))
 					{
-						playableCard = adjacent2.Card;
+						playableCard = rightSlot.Card;
 					}
 					if (playableCard != null)
 					{
@@ -81,7 +81,7 @@ public class StickyTongue : AbilityBehaviour
 						// MoveCard handles the visual move; AssignCardToSlot then records the
 						// card's new slot on the board.
 						yield return BoardManager.Instance.AssignCardToSlot(playableCard, Card.slot.opposingSlot, 0.1f);
-						temp = playableCard;
+						pulledCard = playableCard;
 						yield return LearnAbility(0.1f);
 					}
 				}
@@ -93,9 +93,9 @@ public class StickyTongue : AbilityBehaviour
 			}
 		}
 		// A pulled card with 1 Health or less is attacked at once, provided both cards still live.
-		if (temp != null && !temp.Dead && Card != null && !Card.Dead && temp.Health <= 1)
+		if (pulledCard != null && !pulledCard.Dead && Card != null && !Card.Dead && pulledCard.Health <= 1)
 		{
-			yield return Util.AttackCard(Card.slot, temp.Slot, true);
+			yield return Util.AttackCard(Card.slot, pulledCard.Slot, true);
 		}
 		yield break;
 	}

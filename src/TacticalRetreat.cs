@@ -51,7 +51,7 @@ namespace MelnoTro
                 // to hand keeps its buffs and wounds.
                 List<CardModificationInfo> cardMods = new();
                 cardMods.AddRange(Card.temporaryMods);
-                int cardHealth = Card.Status.damageTaken;
+                int damageTaken = Card.Status.damageTaken;
                 Card.ExitBoard(0.25f, Vector3.zero);
                 // Waits for the exit animation before spawning the replacement card.
                 yield return new WaitForSeconds(0.75f);
@@ -66,7 +66,7 @@ namespace MelnoTro
                 foreach (CardModificationInfo item in cardMods)
                     newCard.AddTemporaryMod(item);
                 // Damage is carried over, so a card cannot heal by retreating.
-                newCard.Status.damageTaken = cardHealth;
+                newCard.Status.damageTaken = damageTaken;
                 yield return Singleton<PlayerHand>.Instance.AddCardToHand(newCard, CardSpawner.Instance.spawnedPositionOffset);
             }
         }

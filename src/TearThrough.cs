@@ -72,13 +72,13 @@ public class TearThrough : AbilityBehaviour {
 
   public static IEnumerator MoveCard(PlayableCard card, PlayableCard target, CardSlot newSlot) {
     if (card != null && newSlot.Card == null) {
-      var destThat = (card.Slot.transform.position + newSlot.transform.position) / 2;
-      Tween.Position(card.transform, destThat + Vector3.up * 0.35f, 0.1f, 0f, Tween.EaseIn, Tween.LoopType.None, null, null, true);
+      var cardMidpoint = (card.Slot.transform.position + newSlot.transform.position) / 2;
+      Tween.Position(card.transform, cardMidpoint + Vector3.up * 0.35f, 0.1f, 0f, Tween.EaseIn, Tween.LoopType.None, null, null, true);
       // The opposing card is dragged along only when the space across from the destination is
       // free; otherwise it stays put but still takes the damage below.
       if (target != null && newSlot.opposingSlot.Card == null) {
-        var destOther = (target.Slot.transform.position + newSlot.opposingSlot.transform.position) / 2;
-        Tween.Position(target.transform, destOther + Vector3.up * 0.35f, 0.1f, 0f, Tween.EaseIn, Tween.LoopType.None, null, null, true);
+        var targetMidpoint = (target.Slot.transform.position + newSlot.opposingSlot.transform.position) / 2;
+        Tween.Position(target.transform, targetMidpoint + Vector3.up * 0.35f, 0.1f, 0f, Tween.EaseIn, Tween.LoopType.None, null, null, true);
       }
       yield return Singleton<BoardManager>.Instance.AssignCardToSlot(card, newSlot, 0.1f, null, true);
       if (target != null) {

@@ -32,13 +32,13 @@ namespace MelnoTro
             List<CardSlot> slots = Singleton<BoardManager>.Instance.GetAdjacentSlots(slot);
             if(slots.Count > 0)
             {
-                foreach(CardSlot bear in slots)
+                foreach(CardSlot adjacentSlot in slots)
                 {
-                    if (Util.CheckReal(bear.Card, true, true))
+                    if (Util.CheckReal(adjacentSlot.Card, true, true))
                     {
                         // Each activation finishes before the next starts, so neighbours are
                         // struck one after another.
-                        yield return Activate(bear.Card);
+                        yield return Activate(adjacentSlot.Card);
                     }
                 }
                 
@@ -52,19 +52,18 @@ namespace MelnoTro
             CardSlot slot = target.slot;
             // Half power rounded down: Attack 5 gives 2.5, floored to 2; Attack 1 gives 0, which
             // is still passed to TakeDamage.
-            double doub = Math.Floor(Card.Attack * 0.5);
-            int dmg = (int)doub;
+            int dmg = (int)Math.Floor(Card.Attack * 0.5);
             Singleton<TableVisualEffectsManager>.Instance.ThumpTable(0.3f);
             AudioController.Instance.PlaySound3D("teslacoil_overload", MixerGroup.TableObjectsSFX, Card.gameObject.transform.position, 1f, 0f, null, null, null, null, false);
-            GameObject gameObject = UnityEngine.Object.Instantiate<GameObject>(ResourceBank.Get<GameObject>("Prefabs/Environment/TableEffects/LightningBolt"));
-            gameObject.GetComponent<DigitalRuby.LightningBolt.LightningBoltScript>().StartObject = this.Card.gameObject;
-            gameObject.GetComponent<DigitalRuby.LightningBolt.LightningBoltScript>().EndObject = slot.Card.gameObject;
+            GameObject bolt = UnityEngine.Object.Instantiate<GameObject>(ResourceBank.Get<GameObject>("Prefabs/Environment/TableEffects/LightningBolt"));
+            bolt.GetComponent<DigitalRuby.LightningBolt.LightningBoltScript>().StartObject = this.Card.gameObject;
+            bolt.GetComponent<DigitalRuby.LightningBolt.LightningBoltScript>().EndObject = slot.Card.gameObject;
             // The short wait lets the bolt appear before it is destroyed 0.25 seconds later.
             yield return new WaitForSeconds(0.05f);
-            UnityEngine.Object.Destroy(gameObject, 0.25f);
+            UnityEngine.Object.Destroy(bolt, 0.25f);
             slot.Card.Anim.StrongNegationEffect();
             target.Anim.PlayHitAnimation();
-            gameObject = null;
+            bolt = null;
             // This card is passed as the damage source.
             yield return target.TakeDamage(dmg, this.Card);
             yield break;

@@ -82,16 +82,15 @@ namespace MelnoTro
 		}
 		public static FaceAnim MakeFaceAnim(string openName, string closedName = null)
 		{
-			Texture2D tex1 = LoadTex(openName);
-			Rect rect = new Rect(0f, 0f, (float)tex1.width, (float)tex1.height);
+			Texture2D openTex = LoadTex(openName);
+			Rect rect = new Rect(0f, 0f, openTex.width, openTex.height);
 			// The pivot is at the bottom centre, so the face sits on its lower edge.
-			Sprite open = Sprite.Create(tex1, rect, new Vector2(0.5f, 0f), 100f);
+			Sprite open = Sprite.Create(openTex, rect, new Vector2(0.5f, 0f), 100f);
 			if (closedName != null)
 			{
-				Texture2D tex2 = LoadTex(closedName);
 				// The closed sprite reuses the rect measured from the open texture, so the closed
 				// image must be at least as large as the open one.
-				Sprite closed = Sprite.Create(tex2, rect, new Vector2(0.5f, 0f), 100f);
+				Sprite closed = Sprite.Create(LoadTex(closedName), rect, new Vector2(0.5f, 0f), 100f);
 				return new FaceAnim(open, closed);
 			}
 			return new FaceAnim(open, null);
@@ -265,23 +264,22 @@ namespace MelnoTro
 		{
 			// The pool holds Nature-temple choice-node cards, non-rare by default and rare only
 			// when the origin card is rare.
-			List<CardInfo> allower = ScriptableObjectLoader<CardInfo>.AllData.FindAll((CardInfo x) => x.temple == CardTemple.Nature && x.metaCategories.Count > 0 && x.metaCategories.Contains(CardMetaCategory.ChoiceNode) && !x.metaCategories.Contains(CardMetaCategory.Rare));
+			List<CardInfo> pool = ScriptableObjectLoader<CardInfo>.AllData.FindAll((CardInfo x) => x.temple == CardTemple.Nature && x.metaCategories.Count > 0 && x.metaCategories.Contains(CardMetaCategory.ChoiceNode) && !x.metaCategories.Contains(CardMetaCategory.Rare));
 			if (origin != null && origin.metaCategories.Contains(CardMetaCategory.Rare))
-				allower = ScriptableObjectLoader<CardInfo>.AllData.FindAll((CardInfo x) => x.temple == CardTemple.Nature && x.metaCategories.Count > 0 && x.metaCategories.Contains(CardMetaCategory.ChoiceNode) && x.metaCategories.Contains(CardMetaCategory.Rare));
+				pool = ScriptableObjectLoader<CardInfo>.AllData.FindAll((CardInfo x) => x.temple == CardTemple.Nature && x.metaCategories.Count > 0 && x.metaCategories.Contains(CardMetaCategory.ChoiceNode) && x.metaCategories.Contains(CardMetaCategory.Rare));
 			List<CardInfo> list;
 			// A card qualifies if it shares at least one tribe with the origin, and a tribeless
 			// origin draws only from tribeless cards.
 			if (origin.tribes.Count > 0)
-				list = allower.FindAll(x => origin.tribes.Any(x.tribes.Contains));
+				list = pool.FindAll(x => origin.tribes.Any(x.tribes.Contains));
 			else
-				list = allower.FindAll(x => x.tribes.Count <= 0);
+				list = pool.FindAll(x => x.tribes.Count <= 0);
 			if (list.Count <= 0)
 				return null;
 			CardInfo card = SeededRandomElement(list);
 			// The clone is returned so callers can change it without altering the shared card
 			// definition.
-			CardInfo clone = card.Clone() as CardInfo;
-			return clone;
+			return card.Clone() as CardInfo;
 		}
 		public static CardInfo ChooseTraitCard(CardInfo origin, string trait)
 		{
@@ -290,22 +288,21 @@ namespace MelnoTro
 			if (list.Count <= 0)
 				return null;
 			CardInfo card = SeededRandomElement(list);
-			CardInfo clone = card.Clone() as CardInfo;
-			return clone;
+			return card.Clone() as CardInfo;
 		}
 		public static bool HasWaterborne(PlayableCard card)
 		{
-			List<Ability> abs = new List<Ability>();
-			abs.Add(Ability.Submerge);
-			abs.Add(Ability.SubmergeSquid);
-			AddAbilityToList(abs, "nevernamed.inscryption.sigils", "Lurk");
-			AddAbilityToList(abs, "nevernamed.inscryption.sigils", "Coastguard");
-			AddAbilityToList(abs, "nevernamed.inscryption.sigils", "Point Nemo");
-			AddAbilityToList(abs, "nevernamed.inscryption.sigils", "Subaquatic Spines");
-			AddAbilityToList(abs, "nevernamed.inscryption.sigils", "Trained Swimmer");
+			List<Ability> waterborneAbilities = new List<Ability>();
+			waterborneAbilities.Add(Ability.Submerge);
+			waterborneAbilities.Add(Ability.SubmergeSquid);
+			AddAbilityToList(waterborneAbilities, "nevernamed.inscryption.sigils", "Lurk");
+			AddAbilityToList(waterborneAbilities, "nevernamed.inscryption.sigils", "Coastguard");
+			AddAbilityToList(waterborneAbilities, "nevernamed.inscryption.sigils", "Point Nemo");
+			AddAbilityToList(waterborneAbilities, "nevernamed.inscryption.sigils", "Subaquatic Spines");
+			AddAbilityToList(waterborneAbilities, "nevernamed.inscryption.sigils", "Trained Swimmer");
 			// True if the card has any of the submerge-style abilities, and the other mod's sigils
 			// are included only when that mod was found.
-			return card.HasAnyOfAbilities(abs.ToArray());
+			return card.HasAnyOfAbilities(waterborneAbilities.ToArray());
 		}
 		public static IEnumerator MoveCardFast(PlayableCard card, CardSlot newSlot)
 		{

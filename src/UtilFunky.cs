@@ -37,15 +37,15 @@ namespace MelnoTro
 
         public static void CreateBlood(Transform transform)
         {
-            GameObject gameObject = UnityEngine.Object.Instantiate(Singleton<SpecialNodeHandler>.Instance.duplicateMerger.bloodParticles1.gameObject, transform);
-            GameObject gameObject2 = UnityEngine.Object.Instantiate(Singleton<SpecialNodeHandler>.Instance.duplicateMerger.bloodParticles2.gameObject, transform);
+            GameObject bloodParticles1 = UnityEngine.Object.Instantiate(Singleton<SpecialNodeHandler>.Instance.duplicateMerger.bloodParticles1.gameObject, transform);
+            GameObject bloodParticles2 = UnityEngine.Object.Instantiate(Singleton<SpecialNodeHandler>.Instance.duplicateMerger.bloodParticles2.gameObject, transform);
             // Velocity over lifetime is disabled so the particles stay in place.
-            ParticleSystem.VelocityOverLifetimeModule velocity = gameObject.GetComponent<ParticleSystem>().velocityOverLifetime;
+            ParticleSystem.VelocityOverLifetimeModule velocity = bloodParticles1.GetComponent<ParticleSystem>().velocityOverLifetime;
             velocity.enabled = false;
-            ParticleSystem.VelocityOverLifetimeModule velocity2 = gameObject2.GetComponent<ParticleSystem>().velocityOverLifetime;
+            ParticleSystem.VelocityOverLifetimeModule velocity2 = bloodParticles2.GetComponent<ParticleSystem>().velocityOverLifetime;
             velocity2.enabled = false;
-            gameObject.SetActive(true);
-            gameObject2.SetActive(true);
+            bloodParticles1.SetActive(true);
+            bloodParticles2.SetActive(true);
         }
 
         public static void FlashMagic(Vector3 position, Transform transform)

@@ -17,10 +17,9 @@ namespace MelnoTro
         public static Ability ability;
         public static void Init()
         {
-            var info = SigilSetupUtility.MakeNewSigil("Wounding", "When a card bearing this sigil deals damage to another card without Made of Stone, its target gains Bleeding effect. Bleeding cards lose 1 Health at the end of their owner's turn.",
+            ability = SigilSetupUtility.MakeNewSigil("Wounding", "When a card bearing this sigil deals damage to another card without Made of Stone, its target gains Bleeding effect. Bleeding cards lose 1 Health at the end of their owner's turn.",
                 "This must sting.", typeof(Wounding), new() { AbilityMetaCategory.Part1Rulebook, AbilityMetaCategory.Part1Modular },
-                2, false, true, "sauriawound", false);
-            ability = info.ability;
+                2, false, true, "sauriawound", false).ability;
         }
         public override bool RespondsToDealDamage(int amount, PlayableCard target)
         {
