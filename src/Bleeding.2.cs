@@ -36,17 +36,17 @@ namespace MelnoTro
 			yield return this.PreSuccessfulTriggerSequence();
 			// Reuse one temporary mod, found by its singletonId, so the health loss builds up in a
 			// single mod instead of adding a new mod every turn.
-			CardModificationInfo cardModificationInfo2 = this.Card.TemporaryMods.Find(new Predicate<CardModificationInfo>((CardModificationInfo x) => x.singletonId == "Sauria_Bleeding"));
-			if (cardModificationInfo2 == null)
+			CardModificationInfo cardModificationInfo = this.Card.TemporaryMods.Find(new Predicate<CardModificationInfo>((CardModificationInfo x) => x.singletonId == "Sauria_Bleeding"));
+			if (cardModificationInfo == null)
 			{
-				cardModificationInfo2 = new CardModificationInfo();
-				this.Card.AddTemporaryMod(cardModificationInfo2);
-				cardModificationInfo2.singletonId = "Sauria_Bleeding";
+				cardModificationInfo = new CardModificationInfo();
+				this.Card.AddTemporaryMod(cardModificationInfo);
+				cardModificationInfo.singletonId = "Sauria_Bleeding";
 			}
-			if (cardModificationInfo2 != null)
+			if (cardModificationInfo != null)
 			{
 				// Each trigger lowers the shared adjustment by one, so after three turns it is -3.
-				cardModificationInfo2.healthAdjustment--;
+				cardModificationInfo.healthAdjustment--;
 				this.Card.AddTemporaryMod(new CardModificationInfo
 				{
 					DecalIds = 

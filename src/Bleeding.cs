@@ -50,15 +50,13 @@ namespace MelnoTro
             // The singleton mod is found or created so the card carries one Belvavo_Bleeding
             // marker, however many turns it bleeds.
             CardModificationInfo cardModificationInfo = Card.TemporaryMods.Find((CardModificationInfo x) => x.singletonId == "Belvavo_Bleeding");
-            bool flag = cardModificationInfo == null;
-            if (flag)
+            if (cardModificationInfo == null)
             {
                 cardModificationInfo = new CardModificationInfo();
                 Card.AddTemporaryMod(cardModificationInfo);
                 cardModificationInfo.singletonId = "Belvavo_Bleeding";
             }
-            bool flag2 = cardModificationInfo != null;
-            if (flag2)
+            if (cardModificationInfo != null)
             {
                 // A new decal mod is added on every trigger, so blood decals pile up turn after
                 // turn.

@@ -40,26 +40,25 @@ public class Blessing : ActivatedAbilityBehaviour
 			Card.Anim.NegationEffect(true);
 			if (Card.Health < 10)
 			{
-				CardModificationInfo cardModificationInfo = new CardModificationInfo(0, 1);
-				Card.temporaryMods.Add(cardModificationInfo);
+				Card.temporaryMods.Add(new CardModificationInfo(0, 1));
 				// OnStatsChanged refreshes the shown stats after the mod is added.
 				Card.OnStatsChanged();
 			}
-			CardSlot temp = BoardManager.Instance.GetAdjacent(Card.Slot, true);
+			CardSlot adjacentSlot = BoardManager.Instance.GetAdjacent(Card.Slot, true);
 			// Each neighbour is checked on its own, so one can heal while another at the cap is
 			// skipped.
-			if (temp != null && Util.CheckReal(temp.Card, true, true) && temp.Card.Health < 10)
+			if (adjacentSlot != null && Util.CheckReal(adjacentSlot.Card, true, true) && adjacentSlot.Card.Health < 10)
 			{
-				temp.Card.Anim.NegationEffect(true);
-				temp.Card.temporaryMods.Add(new CardModificationInfo(0, 1));
-				temp.Card.OnStatsChanged();
+				adjacentSlot.Card.Anim.NegationEffect(true);
+				adjacentSlot.Card.temporaryMods.Add(new CardModificationInfo(0, 1));
+				adjacentSlot.Card.OnStatsChanged();
 			}
-			temp = BoardManager.Instance.GetAdjacent(Card.Slot, false);
-			if (temp != null && Util.CheckReal(temp.Card, true, true) && temp.Card.Health < 10)
+			adjacentSlot = BoardManager.Instance.GetAdjacent(Card.Slot, false);
+			if (adjacentSlot != null && Util.CheckReal(adjacentSlot.Card, true, true) && adjacentSlot.Card.Health < 10)
 			{
-				temp.Card.Anim.NegationEffect(true);
-				temp.Card.temporaryMods.Add(new CardModificationInfo(0, 1));
-				temp.Card.OnStatsChanged();
+				adjacentSlot.Card.Anim.NegationEffect(true);
+				adjacentSlot.Card.temporaryMods.Add(new CardModificationInfo(0, 1));
+				adjacentSlot.Card.OnStatsChanged();
 			}
 			yield return LearnAbility(0.25f);
 		}

@@ -86,8 +86,7 @@ namespace MelnoTro
         /// </summary>
         private IEnumerator SpawnCardOnSlot(CardSlot slot)
 		{
-            CardInfo cardByName = GetIce;
-			yield return Singleton<BoardManager>.Instance.CreateCardInSlot(cardByName, slot, 15f / 100f, true);
+			yield return Singleton<BoardManager>.Instance.CreateCardInSlot(GetIce, slot, 15f / 100f, true);
 			yield break;
 		}
 	}

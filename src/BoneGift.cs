@@ -57,7 +57,7 @@ namespace MelnoTro
                 // property.
                 if (Card.Info.GetExtendedProperty("BelvavoBoneOverride") != null)
                 {
-                    cardtoreturn = CardLoader.GetCardByName(Card.Info.GetExtendedProperty("BelvavoBoneOverride") as string);
+                    cardtoreturn = CardLoader.GetCardByName(Card.Info.GetExtendedProperty("BelvavoBoneOverride"));
                 }
                 else
                 {

@@ -36,13 +36,13 @@ namespace MelnoTro
                 target = ResourceBank.Get<GameObject>("Prefabs/Cards/SpecificCardModels/CannonTargetIcon");
             // Cleared each activation; a cancelled choice leaves it null so nothing is paid or
             // moved.
-            selcard = null;
+            selectedCard = null;
             Singleton<ViewManager>.Instance.Controller.SwitchToControlMode(Singleton<BoardManager>.Instance.ChoosingSlotViewMode, false);
             Singleton<ViewManager>.Instance.Controller.LockState = ViewLockState.Locked;
             // Targets are looked up by name from CardLoader, so the price and eligibility use the
             // base card's costs, not any in-battle changes to this instance.
             yield return Singleton<BoardManager>.Instance.ChooseTarget(Singleton<BoardManager>.Instance.GetSlots(base.Card.OpponentCard), Singleton<BoardManager>.Instance.GetSlots(base.Card.OpponentCard).FindAll((CardSlot x) => x.Card != null && !x.Card.HasTrait(Trait.Terrain) && !x.Card.HasTrait(Trait.Pelt) && CheckCostInfo(CardLoader.GetCardByName(x.Card.Info.name))), new Action<CardSlot>(this.CardSelected), new Action<CardSlot>(this.InvalidTargetSelected), new Action<CardSlot>(this.CursorEnteredSlot), () => false, CursorType.Target);
-            if (selcard != null)
+            if (selectedCard != null)
             {
                 if (instanceTarget != null)
                     Tween.LocalScale(instanceTarget.transform, Vector3.zero, 0.1f, 0f, Tween.EaseIn, Tween.LoopType.None, null, () => UnityEngine.Object.Destroy(instanceTarget), true);
@@ -52,9 +52,9 @@ namespace MelnoTro
                 CardInfo cardCopy = recentlySelected.Card.Info.Clone() as CardInfo;
                 // Uses the same base-card lookup as the filter, so the price paid equals the price
                 // checked: for 2 blood and 1 bone that is 2*3+1 = 7 bones.
-                yield return Singleton<ResourcesManager>.Instance.SpendBones(CostInfo(CardLoader.GetCardByName(selcard.Info.name)));
-                selcard.UnassignFromSlot();
-                Tween.Position(selcard.transform, selcard.transform.position + new Vector3(0f, 0.25f, -5f), 0.3f, 0f, Tween.EaseInOut, Tween.LoopType.None, null, () => UnityEngine.Object.Destroy(selcard.gameObject), true);
+                yield return Singleton<ResourcesManager>.Instance.SpendBones(CostInfo(CardLoader.GetCardByName(selectedCard.Info.name)));
+                selectedCard.UnassignFromSlot();
+                Tween.Position(selectedCard.transform, selectedCard.transform.position + new Vector3(0f, 0.25f, -5f), 0.3f, 0f, Tween.EaseInOut, Tween.LoopType.None, null, () => UnityEngine.Object.Destroy(selectedCard.gameObject), true);
                 base.StartCoroutine(Singleton<PlayerHand>.Instance.AddCardToHand(CardSpawner.SpawnPlayableCard(cardCopy), new Vector3(0f, 0.5f, -3f), 0f));
                 recentlySelected.ClearDelegates();
                 cardCopy = null;
@@ -69,7 +69,7 @@ namespace MelnoTro
         {
             this.recentlySelected = slot;
             if (slot.Card != null)
-                selcard = slot.Card;
+                selectedCard = slot.Card;
         }
 
         private void InvalidTargetSelected(CardSlot slot)
@@ -171,25 +171,25 @@ namespace MelnoTro
 
         public override IEnumerator OnUpkeep(bool playerUpkeep)
         {
-            this.selcard = null;
+            this.selectedCard = null;
             // Unlike the player path, the opponent path prices the card instance on the board
             // (Cost on PlayableCard) rather than the base card by name.
             foreach (CardSlot slot in Singleton<BoardManager>.Instance.GetSlots(this.Card.OpponentCard).FindAll((CardSlot x) => Util.CheckReal(x.Card, true, true) && !x.Card.HasTrait(Trait.Terrain) && !x.Card.HasTrait(Trait.Pelt) && this.Cost(x.Card) > 0 && this.Cost(x.Card) <= OpponentResourceManager.instance.OpponentBones))
             {
                 // Keeps the highest attack; ties keep the first slot found, since only a strictly
                 // greater attack replaces it.
-                if (slot && Util.CheckReal(slot.Card, true, true) && (selcard == null || selcard.Attack < slot.Card.Attack))
-                    selcard = slot.Card;
+                if (slot && Util.CheckReal(slot.Card, true, true) && (selectedCard == null || selectedCard.Attack < slot.Card.Attack))
+                    selectedCard = slot.Card;
             }
-            if (selcard != null)
+            if (selectedCard != null)
             {
-                CardInfo cardCopy = selcard.Info.Clone() as CardInfo;
-                int cost = this.Cost(selcard);
+                CardInfo cardCopy = selectedCard.Info.Clone() as CardInfo;
+                int cost = this.Cost(selectedCard);
                 Card.Anim.LightNegationEffect();
                 yield return OpponentResourceManager.instance.RemoveOpponentBones(cost);
-                selcard.UnassignFromSlot();
-                PlayableCard stolen = selcard;
-                Tween.Position(this.selcard.transform, this.selcard.transform.position + new Vector3(0f, 0.25f, -5f), 0.4f, 0f, Tween.EaseInOut, Tween.LoopType.None, null, () => UnityEngine.Object.Destroy(stolen.gameObject), true);
+                selectedCard.UnassignFromSlot();
+                PlayableCard stolen = selectedCard;
+                Tween.Position(this.selectedCard.transform, this.selectedCard.transform.position + new Vector3(0f, 0.25f, -5f), 0.4f, 0f, Tween.EaseInOut, Tween.LoopType.None, null, () => UnityEngine.Object.Destroy(stolen.gameObject), true);
                 // Matches the 0.4s tween so the card is gone from view before its copy appears
                 // elsewhere.
                 yield return new WaitForSeconds(0.4f);
@@ -215,12 +215,12 @@ namespace MelnoTro
 
             }
             // Reset so a later Activate or upkeep does not act on a card from this round.
-            selcard = null;
+            selectedCard = null;
             recentlySelected = null;
             yield break;
         }
         public static int killcount;
         public static bool Throwing;
-        PlayableCard selcard;
+        PlayableCard selectedCard;
     }
 }

@@ -2,7 +2,7 @@
  * Implements an activated sigil that moves a card from the side across from its owner to the
  * owner's side, priced in bones with each blood counted as three. When the player activates it,
  * Activate locks the view and runs the board's slot chooser, whose callbacks fill recentlySelected
- * and selcard. It then spends the bones, flies the chosen card away and adds a clone of its info
+ * and selectedCard. It then spends the bones, flies the chosen card away and adds a clone of its info
  * to the hand. When the computer owns it, RespondsToUpkeep and OnUpkeep run on the computer's
  * upkeep, pay from the separate opponent bone pool and place a clone on a free own slot or queue
  * slot.
@@ -15,7 +15,7 @@ using MelnoTroAch;
 using Pixelplacement;
 using System;
 using InscryptionAPI.Guid;
-using INSC = InscryptionAPI.Card.CardExtensions;
+using CardExtensions = InscryptionAPI.Card.CardExtensions;
 using HarmonyLib;
 
 namespace MelnoTro
@@ -54,7 +54,7 @@ namespace MelnoTro
         /// Card being bought; both Activate and OnUpkeep reset it to null first, so a non-null
         /// value afterwards means a pick was made.
         /// </summary>
-        private PlayableCard selcard;
+        private PlayableCard selectedCard;
 
         /// <summary>
         /// Held on this instance, so the count of ten is reached only by purchases through this one
@@ -73,16 +73,16 @@ namespace MelnoTro
             // Activatable when the facing side holds a card that is neither Terrain nor PlayerOnly
             // and whose price, taken from the card loaded by name, is above zero and within the
             // player's bones.
-            return Singleton<BoardManager>.Instance.GetSlots(Card.OpponentCard).FindAll(x => x.Card != null && !INSC.HasTrait(x.Card, Trait.Terrain) && !INSC.HasTrait(x.Card, Trait.PlayerOnly) && CheckCostInfo(CardLoader.GetCardByName(x.Card.Info.name))).Count > 0;
+            return Singleton<BoardManager>.Instance.GetSlots(Card.OpponentCard).FindAll(x => x.Card != null && !CardExtensions.HasTrait(x.Card, Trait.Terrain) && !CardExtensions.HasTrait(x.Card, Trait.PlayerOnly) && CheckCostInfo(CardLoader.GetCardByName(x.Card.Info.name))).Count > 0;
         }
 
         private void CardSelected(CardSlot slot)
         {
             recentlySelected = slot;
-            // Only a slot with a card sets selcard, so an empty pick leaves it null and Activate
+            // Only a slot with a card sets selectedCard, so an empty pick leaves it null and Activate
             // skips the purchase.
             if (slot.Card != null)
-                selcard = slot.Card;
+                selectedCard = slot.Card;
         }
 
         private void InvalidTargetSelected(CardSlot slot)
@@ -102,10 +102,10 @@ namespace MelnoTro
                     UnityEngine.Object.Destroy(inst);
                 });
             }
-            GameObject gameObject = UnityEngine.Object.Instantiate(target, slot.transform);
-            gameObject.transform.localPosition = new Vector3(0f, 0.25f, 0f);
-            gameObject.transform.localRotation = Quaternion.identity;
-            instanceTarget = gameObject;
+            GameObject marker = UnityEngine.Object.Instantiate(target, slot.transform);
+            marker.transform.localPosition = new Vector3(0f, 0.25f, 0f);
+            marker.transform.localRotation = Quaternion.identity;
+            instanceTarget = marker;
         }
 
         public void Check()
@@ -134,12 +134,12 @@ namespace MelnoTro
         /// </summary>
         public int Cost(PlayableCard card)
         {
-            int num = 0;
+            int cost = 0;
             if (card.Info.BloodCost > 0)
-                num += card.Info.BloodCost * 3;
+                cost += card.Info.BloodCost * 3;
             if (card.Info.BonesCost > 0)
-                num += card.Info.BonesCost;
-            return num;
+                cost += card.Info.BonesCost;
+            return cost;
         }
 
         /// <summary>
@@ -148,12 +148,12 @@ namespace MelnoTro
         /// </summary>
         public int CostInfo(CardInfo card)
         {
-            int num = 0;
+            int cost = 0;
             if (card.BloodCost > 0)
-                num += card.BloodCost * 3;
+                cost += card.BloodCost * 3;
             if (card.BonesCost > 0)
-                num += card.BonesCost;
-            return num;
+                cost += card.BonesCost;
+            return cost;
         }
 
         public bool CheckCostInfo(CardInfo card)
@@ -172,7 +172,7 @@ namespace MelnoTro
                 // opponent's bones, as in CheckCost.
                 if (Card.OpponentCard)
                 {
-                    return !playerUpkeep && Singleton<BoardManager>.Instance.GetSlots(Card.OpponentCard).FindAll(x => Util.CheckReal(x.Card) && !INSC.HasTrait(x.Card, Trait.Terrain) && !INSC.HasTrait(x.Card, Trait.PlayerOnly) && Cost(x.Card) > 0 && Cost(x.Card) <= OpponentBones.OpponentResourceManager.instance.OpponentBones).Count > 0;
+                    return !playerUpkeep && Singleton<BoardManager>.Instance.GetSlots(Card.OpponentCard).FindAll(x => Util.CheckReal(x.Card) && !CardExtensions.HasTrait(x.Card, Trait.Terrain) && !CardExtensions.HasTrait(x.Card, Trait.PlayerOnly) && Cost(x.Card) > 0 && Cost(x.Card) <= OpponentBones.OpponentResourceManager.instance.OpponentBones).Count > 0;
                 }
 
             }
@@ -181,31 +181,31 @@ namespace MelnoTro
 
         public override IEnumerator OnUpkeep(bool playerUpkeep)
         {
-            selcard = null;
-            List<CardSlot> candidates = Singleton<BoardManager>.Instance.GetSlots(Card.OpponentCard).FindAll(x => Util.CheckReal(x.Card) && !INSC.HasTrait(x.Card, Trait.Terrain) && !INSC.HasTrait(x.Card, Trait.PlayerOnly) && Cost(x.Card) > 0 && Cost(x.Card) <= OpponentBones.OpponentResourceManager.instance.OpponentBones);
+            selectedCard = null;
+            List<CardSlot> candidates = Singleton<BoardManager>.Instance.GetSlots(Card.OpponentCard).FindAll(x => Util.CheckReal(x.Card) && !CardExtensions.HasTrait(x.Card, Trait.Terrain) && !CardExtensions.HasTrait(x.Card, Trait.PlayerOnly) && Cost(x.Card) > 0 && Cost(x.Card) <= OpponentBones.OpponentResourceManager.instance.OpponentBones);
             foreach (CardSlot slot in candidates)
             {
                 if (slot != null && Util.CheckReal(slot.Card))
                 {
                     // Keeps the highest attack; on a tie the earlier candidate stays chosen.
-                    if (selcard == null || selcard.Attack < slot.Card.Attack)
-                        selcard = slot.Card;
+                    if (selectedCard == null || selectedCard.Attack < slot.Card.Attack)
+                        selectedCard = slot.Card;
                 }
             }
-            if (selcard != null)
+            if (selectedCard != null)
             {
                 // Info is cloned before the card is destroyed so the new copy does not depend on
                 // it.
-                CardInfo info = selcard.Info.Clone() as CardInfo;
-                int price = Cost(selcard);
+                CardInfo info = selectedCard.Info.Clone() as CardInfo;
+                int price = Cost(selectedCard);
                 Card.Anim.LightNegationEffect();
                 // Paid before the card leaves, from the opponent's separate bone pool.
                 yield return OpponentBones.OpponentResourceManager.instance.RemoveOpponentBones(price);
-                selcard.UnassignFromSlot();
+                selectedCard.UnassignFromSlot();
                 // Slides the card away along z for 0.4 s and destroys it when done; the wait below
                 // matches that duration, so the callback keeps its own reference to the card.
-                PlayableCard stolen = selcard;
-                Tween.Position(selcard.transform, selcard.transform.position + new Vector3(0f, 0.25f, 5f), 0.4f, 0f, Tween.EaseInOut, completeCallback: delegate
+                PlayableCard stolen = selectedCard;
+                Tween.Position(selectedCard.transform, selectedCard.transform.position + new Vector3(0f, 0.25f, 5f), 0.4f, 0f, Tween.EaseInOut, completeCallback: delegate
                 {
                     UnityEngine.Object.Destroy(stolen.gameObject);
                 });
@@ -229,7 +229,7 @@ namespace MelnoTro
                 }
             }
             // Cleared so a later activation or upkeep starts without a stale pick.
-            selcard = null;
+            selectedCard = null;
             recentlySelected = null;
         }
 
@@ -239,7 +239,7 @@ namespace MelnoTro
             yield return new WaitForSeconds(0.25f);
             if (target == null)
                 target = ResourceBank.Get<GameObject>("Prefabs/Cards/SpecificCardModels/CannonTargetIcon");
-            selcard = null;
+            selectedCard = null;
             // Slot-choosing mode and the view lock keep the camera on the board while choosing;
             // both are restored at the end whether or not a card was bought.
             Singleton<ViewManager>.Instance.Controller.SwitchToControlMode(Singleton<BoardManager>.Instance.ChoosingSlotViewMode, false);
@@ -247,9 +247,9 @@ namespace MelnoTro
             List<CardSlot> allSlots = Singleton<BoardManager>.Instance.GetSlots(Card.OpponentCard);
             // allSlots lets the cursor cross every facing slot, while only validSlots accept a
             // pick; the rest trigger InvalidTargetSelected.
-            List<CardSlot> validSlots = Singleton<BoardManager>.Instance.GetSlots(Card.OpponentCard).FindAll(x => x.Card != null && !INSC.HasTrait(x.Card, Trait.Terrain) && !INSC.HasTrait(x.Card, Trait.PlayerOnly) && CheckCostInfo(CardLoader.GetCardByName(x.Card.Info.name)));
+            List<CardSlot> validSlots = Singleton<BoardManager>.Instance.GetSlots(Card.OpponentCard).FindAll(x => x.Card != null && !CardExtensions.HasTrait(x.Card, Trait.Terrain) && !CardExtensions.HasTrait(x.Card, Trait.PlayerOnly) && CheckCostInfo(CardLoader.GetCardByName(x.Card.Info.name)));
             yield return Singleton<BoardManager>.Instance.ChooseTarget(allSlots, validSlots, CardSelected, InvalidTargetSelected, CursorEnteredSlot, () => false, CursorType.Target);
-            if (selcard != null)
+            if (selectedCard != null)
             {
                 if (instanceTarget != null)
                 {
@@ -262,11 +262,11 @@ namespace MelnoTro
                 CardInfo info = recentlySelected.Card.Info.Clone() as CardInfo;
                 // Priced from the definition loaded by name, matching the check that made the slot
                 // valid.
-                yield return Singleton<ResourcesManager>.Instance.SpendBones(CostInfo(CardLoader.GetCardByName(selcard.Info.name)));
-                selcard.UnassignFromSlot();
-                Tween.Position(selcard.transform, selcard.transform.position + new Vector3(0f, 0.25f, -5f), 0.3f, 0f, Tween.EaseInOut, completeCallback: delegate
+                yield return Singleton<ResourcesManager>.Instance.SpendBones(CostInfo(CardLoader.GetCardByName(selectedCard.Info.name)));
+                selectedCard.UnassignFromSlot();
+                Tween.Position(selectedCard.transform, selectedCard.transform.position + new Vector3(0f, 0.25f, -5f), 0.3f, 0f, Tween.EaseInOut, completeCallback: delegate
                 {
-                    UnityEngine.Object.Destroy(selcard.gameObject);
+                    UnityEngine.Object.Destroy(selectedCard.gameObject);
                 });
                 // Started as its own coroutine, so the hand animation runs alongside the rest of
                 // Activate instead of being awaited.

@@ -23,22 +23,22 @@ namespace MelnoTro
         public override IEnumerator OnOtherCardDealtDamage(PlayableCard attacker, int amount, PlayableCard target)
         {
             Card.Anim.StrongNegationEffect();
-            CardModificationInfo w = null;
+            CardModificationInfo mod = null;
             active = true;
             // A bearer carrying PreventAttack would otherwise be unable to strike, so that ability
             // is negated only for this attack.
             if (Card.HasAbility(Ability.PreventAttack))
             {
-                w = new CardModificationInfo();
-                w.negateAbilities.Add(Ability.PreventAttack);
-                Card.AddTemporaryMod(w);
+                mod = new CardModificationInfo();
+                mod.negateAbilities.Add(Ability.PreventAttack);
+                Card.AddTemporaryMod(mod);
             }
             yield return Util.AttackCard(Card.Slot, target.Slot, true);
             // The temporary negation is taken off again, so PreventAttack applies as normal after
             // the forced attack.
-            if (w != null)
+            if (mod != null)
             {
-                Card.RemoveTemporaryMod(w);
+                Card.RemoveTemporaryMod(mod);
             }
             // Cleared after the attack so later deaths are not counted as kills made by this
             // sigil.

@@ -48,13 +48,13 @@ namespace MelnoTro
 			ViewManager.Instance.Controller.SwitchToControlMode(BoardManager.Instance.ChoosingSlotViewMode, false);
 			ViewManager.Instance.Controller.LockState = ViewLockState.Locked;
 			BoardManager boardManager = BoardManager.Instance;
-			List<CardSlot> playableCards = BoardManager.Instance.AllSlotsCopy;
+			List<CardSlot> allSlots = BoardManager.Instance.AllSlotsCopy;
 			// Only occupied slots holding a card on the same side as this one, excluding itself,
 			// can be picked first.
-			List<CardSlot> usableCards = BoardManager.Instance.AllSlotsCopy.FindAll((CardSlot x) => (x.Card != null && x.Card != base.Card) && x.Card.OpponentCard == Card.OpponentCard);
+			List<CardSlot> validSlots = BoardManager.Instance.AllSlotsCopy.FindAll((CardSlot x) => (x.Card != null && x.Card != base.Card) && x.Card.OpponentCard == Card.OpponentCard);
 			// Every slot stays hoverable so the marker follows the cursor; picks outside the valid
 			// list only play the negate sound.
-			yield return boardManager.ChooseTarget(playableCards, usableCards, new Action<CardSlot>(CardSelected), new Action<CardSlot>(InvalidTargetSelected), new Action<CardSlot>(CursorEnteredSlot), () => false, CursorType.Target);
+			yield return boardManager.ChooseTarget(allSlots, validSlots, new Action<CardSlot>(CardSelected), new Action<CardSlot>(InvalidTargetSelected), new Action<CardSlot>(CursorEnteredSlot), () => false, CursorType.Target);
 			if (recentlySelected != null && recentlySelected.Card != null)
 			{
 				Vector3 position = recentlySelected.Card.transform.position;
@@ -72,8 +72,8 @@ namespace MelnoTro
 				if (target2 == null) target2 = ResourceBank.Get<GameObject>("Prefabs/Cards/SpecificCardModels/CannonTargetIcon");
 				// Taken after the first pick, so only slots empty at that moment are valid
 				// destinations.
-				List<CardSlot> playableCards2 = BoardManager.Instance.AllSlotsCopy.FindAll((CardSlot x) => x.Card == null);
-				yield return boardManager.ChooseTarget(playableCards, playableCards2, new Action<CardSlot>(CardSelected2), new Action<CardSlot>(InvalidTargetSelected), new Action<CardSlot>(CursorEnteredSlot2), () => false, CursorType.Target);
+				List<CardSlot> validDestinations = BoardManager.Instance.AllSlotsCopy.FindAll((CardSlot x) => x.Card == null);
+				yield return boardManager.ChooseTarget(allSlots, validDestinations, new Action<CardSlot>(CardSelected2), new Action<CardSlot>(InvalidTargetSelected), new Action<CardSlot>(CursorEnteredSlot2), () => false, CursorType.Target);
 				// The destination is rechecked as still empty before moving, since the card only
 				// moves into a free slot.
 				if (recentlySelected2 != null && recentlySelected2.Card == null)
@@ -135,11 +135,11 @@ namespace MelnoTro
 					UnityEngine.Object.Destroy(inst);
 				}, true);
 			}
-			GameObject target = UnityEngine.Object.Instantiate<GameObject>(Catapult.target, slot.transform);
-			target.transform.localPosition = new Vector3(0, 0.25f, 0);
-			target.transform.localRotation = Quaternion.identity;
+			GameObject marker = UnityEngine.Object.Instantiate<GameObject>(Catapult.target, slot.transform);
+			marker.transform.localPosition = new Vector3(0, 0.25f, 0);
+			marker.transform.localRotation = Quaternion.identity;
 
-			instanceTarget = target;
+			instanceTarget = marker;
 		}
 		private void CardSelected2(CardSlot slot)
 		{
@@ -155,11 +155,11 @@ namespace MelnoTro
 					UnityEngine.Object.Destroy(inst);
 				}, true);
 			}
-			GameObject target = UnityEngine.Object.Instantiate<GameObject>(Catapult.target2, slot.transform);
-			target.transform.localPosition = new Vector3(0, 0.25f, 0);
-			target.transform.localRotation = Quaternion.identity;
+			GameObject marker = UnityEngine.Object.Instantiate<GameObject>(Catapult.target2, slot.transform);
+			marker.transform.localPosition = new Vector3(0, 0.25f, 0);
+			marker.transform.localRotation = Quaternion.identity;
 
-			instanceTarget2 = target;
+			instanceTarget2 = marker;
 		}
 		public void Check()
         {

@@ -47,11 +47,9 @@ namespace MelnoTro
 
         public static void Init()
         {
-            AbilityInfo info = SigilSetupUtility.MakeNewSigil("Catapult", "Pay 1 Bone to select another card on your side of the board to move to another space, including opponent's side of the board.",
+            ability = SigilSetupUtility.MakeNewSigil("Catapult", "Pay 1 Bone to select another card on your side of the board to move to another space, including opponent's side of the board.",
                 "Watch out for falling beasts.", typeof(Catapult), new List<AbilityMetaCategory>() { AbilityMetaCategory.Part1Rulebook }
-            , 1, false, false, "sauriathrow", true);
-
-            ability = info.ability;
+            , 1, false, false, "sauriathrow", true).ability;
         }
 
         /// <summary>
@@ -62,19 +60,19 @@ namespace MelnoTro
         /// </summary>
         public override bool CanActivate()
         {
-            bool flag = false;
+            bool canActivate = false;
             List<CardSlot> freeSlots = Singleton<BoardManager>.Instance.GetSlots(!this.Card.OpponentCard).FindAll((CardSlot x) => x.Card == null);
 
             if (freeSlots.Count > 0 && Singleton<BoardManager>.Instance.GetSlots(!this.Card.OpponentCard).Exists((CardSlot x) => x.Card != null && x.Card != this.Card))
             {
-                flag = true;
+                canActivate = true;
                 if (freeSlots.Count <= 1 && Singleton<BoardManager>.Instance.GetSlots(this.Card.OpponentCard).FindAll((CardSlot x) => x.Card == null).Count <= 0)
                 {
-                    flag = false;
+                    canActivate = false;
                 }
             }
 
-            return flag;
+            return canActivate;
         }
 
         private void CardSelected(CardSlot slot)
@@ -103,10 +101,10 @@ namespace MelnoTro
                 GameObject inst = instanceTarget;
                 Tween.LocalScale(inst.transform, Vector3.zero, 0.1f, 0, Tween.EaseIn, Tween.LoopType.None, null, () => Destroy(inst));
             }
-            GameObject gameObject = UnityEngine.Object.Instantiate(target, slot.transform);
-            gameObject.transform.localPosition = new Vector3(0f, 0.25f, 0f);
-            gameObject.transform.localRotation = Quaternion.identity;
-            instanceTarget = gameObject;
+            GameObject marker = UnityEngine.Object.Instantiate(target, slot.transform);
+            marker.transform.localPosition = new Vector3(0f, 0.25f, 0f);
+            marker.transform.localRotation = Quaternion.identity;
+            instanceTarget = marker;
         }
 
         /// <summary>
@@ -169,8 +167,8 @@ namespace MelnoTro
                 }
 
                 // Any empty slot on either side is a valid destination.
-                List<CardSlot> validSlots2 = BoardManager.Instance.AllSlotsCopy.FindAll((CardSlot x) =>  x.Card == null);
-                yield return instance.ChooseTarget(allSlotsCopy, validSlots2, CardSelected2, InvalidTargetSelected, CursorEnteredSlot2, () => false, CursorType.Target);
+                List<CardSlot> validDestinations = BoardManager.Instance.AllSlotsCopy.FindAll((CardSlot x) =>  x.Card == null);
+                yield return instance.ChooseTarget(allSlotsCopy, validDestinations, CardSelected2, InvalidTargetSelected, CursorEnteredSlot2, () => false, CursorType.Target);
 
                 // Moves the card only if the destination is still empty; otherwise the card is
                 // tweened back to its saved position.
@@ -230,10 +228,10 @@ namespace MelnoTro
                 GameObject inst = instanceTarget2;
                 Tween.LocalScale(inst.transform, Vector3.zero, 0.1f, 0, Tween.EaseIn, Tween.LoopType.None, null, () => Destroy(inst));
             }
-            GameObject gameObject = UnityEngine.Object.Instantiate(target2, slot.transform);
-            gameObject.transform.localPosition = new Vector3(0f, 0.25f, 0f);
-            gameObject.transform.localRotation = Quaternion.identity;
-            instanceTarget2 = gameObject;
+            GameObject marker = UnityEngine.Object.Instantiate(target2, slot.transform);
+            marker.transform.localPosition = new Vector3(0f, 0.25f, 0f);
+            marker.transform.localRotation = Quaternion.identity;
+            instanceTarget2 = marker;
         }
     }
 }

@@ -34,14 +34,14 @@ namespace MelnoTro
 			yield return PreSuccessfulTriggerSequence();
 			yield return new WaitForSeconds(0.3f);
 			// Falls back to this name when the card has no ice cube data or no creature set.
-			string mouse = "Opossum";
+			string creatureName = "Opossum";
 			if (Card.Info.iceCubeParams != null)
 				if (Card.Info.iceCubeParams.creatureWithin != null)
-					mouse = Card.Info.iceCubeParams.creatureWithin.name;
-			CardInfo mouseBoy = CardLoader.GetCardByName(mouse);
-			mouseBoy.Mods.Add(Util.CondenseMods(Card, new List<Ability> { ability }, false));
+					creatureName = Card.Info.iceCubeParams.creatureWithin.name;
+			CardInfo creature = CardLoader.GetCardByName(creatureName);
+			creature.Mods.Add(Util.CondenseMods(Card, new List<Ability> { ability }, false));
 			// The released creature takes the dead card's own slot.
-			yield return Singleton<BoardManager>.Instance.CreateCardInSlot(mouseBoy, Card.Slot, 0.15f);
+			yield return Singleton<BoardManager>.Instance.CreateCardInSlot(creature, Card.Slot, 0.15f);
 			yield return LearnAbility(0.5f);
 			yield break;
 		}

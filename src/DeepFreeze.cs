@@ -50,13 +50,13 @@ namespace MelnoTro
 		{
 			yield return PreSuccessfulTriggerSequence();
 			yield return new WaitForSeconds(0.3f);
-			string name = "Opossum";
+			string creatureName = "Opossum";
 			// Without ice cube parameters the released creature is an Opossum.
 			if (Card.Info.iceCubeParams != null && Card.Info.iceCubeParams.creatureWithin != null)
 			{
-				name = Card.Info.iceCubeParams.creatureWithin.name;
+				creatureName = Card.Info.iceCubeParams.creatureWithin.name;
 			}
-			CardInfo creature = CardLoader.GetCardByName(name);
+			CardInfo creature = CardLoader.GetCardByName(creatureName);
 			creature.Mods.Add(Util.CondenseMods(Card, new() { ability }));
 			yield return Singleton<BoardManager>.Instance.CreateCardInSlot(creature, Card.Slot, 0.15f, true);
 			yield return LearnAbility(0.5f);

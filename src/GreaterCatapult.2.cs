@@ -183,10 +183,10 @@ namespace MelnoTro
                 Tween.LocalScale(oldTarget.transform, Vector3.zero, 0.1f, 0f, Tween.EaseIn, Tween.LoopType.None,
                     null, () => Destroy(oldTarget));
             }
-            var gameObject = Instantiate(target, slot.transform, false);
-            gameObject.transform.localPosition = new Vector3(0f, 0.25f, 0f);
-            gameObject.transform.localRotation = Quaternion.identity;
-            instanceTarget = gameObject;
+            var marker = Instantiate(target, slot.transform, false);
+            marker.transform.localPosition = new Vector3(0f, 0.25f, 0f);
+            marker.transform.localRotation = Quaternion.identity;
+            instanceTarget = marker;
         }
 
         private void CardSelected2(CardSlot slot)
@@ -202,10 +202,10 @@ namespace MelnoTro
                 Tween.LocalScale(oldTarget.transform, Vector3.zero, 0.1f, 0f, Tween.EaseIn, Tween.LoopType.None,
                     null, () => Destroy(oldTarget));
             }
-            var gameObject = Instantiate(target2, slot.transform, false);
-            gameObject.transform.localPosition = new Vector3(0f, 0.25f, 0f);
-            gameObject.transform.localRotation = Quaternion.identity;
-            instanceTarget2 = gameObject;
+            var marker = Instantiate(target2, slot.transform, false);
+            marker.transform.localPosition = new Vector3(0f, 0.25f, 0f);
+            marker.transform.localRotation = Quaternion.identity;
+            instanceTarget2 = marker;
         }
     }
 }

@@ -63,10 +63,10 @@ namespace MelnoTro
 				GameObject inst = instanceTarget;
 				Tween.LocalScale(inst.transform, Vector3.zero, 0.1f, 0, Tween.EaseIn, Tween.LoopType.None, null, () => Destroy(inst), true);
 			}
-			GameObject gameObject = Instantiate(target, slot.transform);
-			gameObject.transform.localPosition = new Vector3(0f, 0.25f, 0f);
-			gameObject.transform.localRotation = Quaternion.identity;
-			instanceTarget = gameObject;
+			GameObject marker = Instantiate(target, slot.transform);
+			marker.transform.localPosition = new Vector3(0f, 0.25f, 0f);
+			marker.transform.localRotation = Quaternion.identity;
+			instanceTarget = marker;
 		}
 		public override IEnumerator Activate()
 		{
@@ -158,10 +158,10 @@ namespace MelnoTro
 				GameObject inst = instanceTarget2;
 				Tween.LocalScale(inst.transform, Vector3.zero, 0.1f, 0, Tween.EaseIn, Tween.LoopType.None, null, () => Destroy(inst), true);
 			}
-			GameObject gameObject = Instantiate(target2, slot.transform);
-			gameObject.transform.localPosition = new Vector3(0f, 0.25f, 0f);
-			gameObject.transform.localRotation = Quaternion.identity;
-			instanceTarget2 = gameObject;
+			GameObject marker = Instantiate(target2, slot.transform);
+			marker.transform.localPosition = new Vector3(0f, 0.25f, 0f);
+			marker.transform.localRotation = Quaternion.identity;
+			instanceTarget2 = marker;
 		}
 		/// <summary>
 		/// Shrinks and destroys whichever round markers still exist. It is safe to call when either

@@ -4,7 +4,7 @@
  * info is recreated on the bearer's side. Init registers the sigil and its dialogue line,
  * RespondsToDealDamage decides whether the hit counts, and OnDealDamage runs the move. A
  * player-owned bearer sends the copy to the hand; an opponent-owned bearer puts it in a free
- * opponent slot, or else in the opponent's queue. The target is held in selcard during the move so
+ * opponent slot, or else in the opponent's queue. The target is held in selectedCard during the move so
  * ReplaceCard can destroy it when its tween finishes, and afterwards the bearer usually loses the
  * sigil.
  */
@@ -28,7 +28,7 @@ namespace MelnoTro
         /// uses this behaviour.
         /// </summary>
         public static Ability ability;
-        private PlayableCard selcard;
+        private PlayableCard selectedCard;
         public static void Init()
         {
             ability = SigilSetupUtility.MakeNewSigil("Menacing Hook", "At the end of the owner's turn, if the opposing card's Health is not higher than the Power of a card bearing this sigil, the opposing card is removed from the board and added to your hand. This sigil is removed afterwards.",
@@ -60,16 +60,16 @@ namespace MelnoTro
             AudioController.Instance.PlaySound3D("angler_use_hook", MixerGroup.TableObjectsSFX, target.transform.position, 1f, 0.15f);
             yield return PreSuccessfulTriggerSequence();
 
-            selcard = target;
-            if (selcard != null)
+            selectedCard = target;
+            if (selectedCard != null)
             {
                 // The clone is taken before the card object is destroyed, so the recreated card
                 // keeps the target's info.
-                CardInfo info = selcard.Info.Clone() as CardInfo;
-                selcard.UnassignFromSlot();
+                CardInfo info = selectedCard.Info.Clone() as CardInfo;
+                selectedCard.UnassignFromSlot();
                 if (!Card.OpponentCard)
                 {
-                    Tween.Position(selcard.transform, selcard.transform.position + new Vector3(0, 0.4f, -5), .4f, 0f, Tween.EaseInOut, completeCallback: () => Destroy(selcard.gameObject));
+                    Tween.Position(selectedCard.transform, selectedCard.transform.position + new Vector3(0, 0.4f, -5), .4f, 0f, Tween.EaseInOut, completeCallback: () => Destroy(selectedCard.gameObject));
                     yield return new WaitForSeconds(0.4f);
                     Singleton<ViewManager>.Instance.SwitchToView(View.Hand, false, true);
                     yield return Singleton<CardSpawner>.Instance.SpawnCardToHand(info, .25f);
@@ -77,8 +77,8 @@ namespace MelnoTro
                 else
                 {
                     // The card moves toward the far side; ReplaceCard then destroys the target
-                    // through selcard, which is cleared only after the later waits.
-                    Tween.Position(selcard.transform, selcard.transform.position + new Vector3(0, 0.4f, 5), .4f, 0f, Tween.EaseInOut, completeCallback: ReplaceCard);
+                    // through selectedCard, which is cleared only after the later waits.
+                    Tween.Position(selectedCard.transform, selectedCard.transform.position + new Vector3(0, 0.4f, 5), .4f, 0f, Tween.EaseInOut, completeCallback: ReplaceCard);
                     yield return new WaitForSeconds(0.4f);
                     // For an opponent bearer this is the opponent's own row; if that row and every
                     // queue slot are taken, the target is not recreated anywhere.
@@ -118,9 +118,9 @@ namespace MelnoTro
                 else
                     yield return DialogueEventGenerator.PlayDialogueEvent("BelvavoHookLearned", 0.5f);
             }
-            selcard = null;
+            selectedCard = null;
         }
 
-        private void ReplaceCard() => Destroy(selcard.gameObject);
+        private void ReplaceCard() => Destroy(selectedCard.gameObject);
     }
 }

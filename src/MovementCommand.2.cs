@@ -101,11 +101,11 @@ namespace MelnoTro
             // Markers show only on slots that would be accepted as targets.
             if (slot.Card == null || slot.Card == base.Card)
             {
-                GameObject gameObject = UnityEngine.Object.Instantiate(target, slot.transform);
-                gameObject.transform.localPosition = new Vector3(0f, 0.25f, 0f);
-                gameObject.transform.localRotation = Quaternion.identity;
+                GameObject marker = UnityEngine.Object.Instantiate(target, slot.transform);
+                marker.transform.localPosition = new Vector3(0f, 0.25f, 0f);
+                marker.transform.localRotation = Quaternion.identity;
 
-                instanceTarget = gameObject;
+                instanceTarget = marker;
             }
         }
 
