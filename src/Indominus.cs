@@ -48,14 +48,14 @@ namespace MelnoTro
             // Passing the negated OpponentCard flag selects the killer's own side. The killer
             // itself is in this list if it also carries the Raptor ability, and it then gains a
             // second point.
-            List<CardSlot> list = Singleton<BoardManager>.Instance.GetSlots(!PlayableCard.OpponentCard)
+            List<CardSlot> raptors = Singleton<BoardManager>.Instance.GetSlots(!PlayableCard.OpponentCard)
                 .FindAll((CardSlot x) =>
                 {
                     return Util.CheckReal(x.Card, true, true) && x.Card.HasSpecialAbility(Raptor.ability);
                 });
-            if (list.Count > 0)
+            if (raptors.Count > 0)
             {
-                foreach (CardSlot cardSlot in list)
+                foreach (CardSlot cardSlot in raptors)
                 {
                     this.PlayableCard.Anim.LightNegationEffect();
                     cardSlot.Card.Anim.LightNegationEffect();

@@ -64,17 +64,17 @@ namespace MelnoTro
                 // free-slot list passed to SeededRandomElement below is never empty.
                 if (Singleton<BoardManager>.Instance.OpponentSlotsCopy.Exists(x => Singleton<BoardManager>.Instance.GetCardQueuedForSlot(x) == null))
                 {
-                    var tokenBoi = Util.ChooseTribeCard(Card.Info);
-                    if (tokenBoi != null)
+                    var tribeCard = Util.ChooseTribeCard(Card.Info);
+                    if (tribeCard != null)
                     {
-                        var item = CardSpawner.SpawnPlayableCard(tokenBoi);
+                        var queuedCard = CardSpawner.SpawnPlayableCard(tribeCard);
                         // The spawned card is flagged as the opponent's, passed to the opponent's
                         // ModifyQueuedCard, placed in a random free slot and also recorded in the
                         // opponent's Queue list.
-                        item.SetIsOpponentCard(true);
-                        Singleton<TurnManager>.Instance.Opponent.ModifyQueuedCard(item);
-                        Singleton<BoardManager>.Instance.QueueCardForSlot(item, Util.SeededRandomElement(Singleton<BoardManager>.Instance.OpponentSlotsCopy.FindAll(x => Singleton<BoardManager>.Instance.GetCardQueuedForSlot(x) == null)), 0.1f);
-                        Singleton<TurnManager>.Instance.Opponent.Queue.Add(item);
+                        queuedCard.SetIsOpponentCard(true);
+                        Singleton<TurnManager>.Instance.Opponent.ModifyQueuedCard(queuedCard);
+                        Singleton<BoardManager>.Instance.QueueCardForSlot(queuedCard, Util.SeededRandomElement(Singleton<BoardManager>.Instance.OpponentSlotsCopy.FindAll(x => Singleton<BoardManager>.Instance.GetCardQueuedForSlot(x) == null)), 0.1f);
+                        Singleton<TurnManager>.Instance.Opponent.Queue.Add(queuedCard);
                     }
                 }
             }

@@ -38,21 +38,21 @@ namespace MelnoTro
         {
 			target.Anim.StrongNegationEffect();
 			// A side can be used only if the slot exists and is empty.
-			bool flag = toLeft != null && toLeft.Card == null;
-			bool flag2 = toRight != null && toRight.Card == null;
+			bool leftClear = toLeft != null && toLeft.Card == null;
+			bool rightClear = toRight != null && toRight.Card == null;
 			// True means move left. Left is chosen only when right is blocked and left is open.
-			bool flag3 = false;
-			if (!flag3 && !flag2)
+			bool favorLeft = false;
+			if (!favorLeft && !rightClear)
 			{
-				flag3 = true;
+				favorLeft = true;
 			}
-			if (flag3 && !flag)
+			if (favorLeft && !leftClear)
 			{
-				flag3 = false;
+				favorLeft = false;
 			}
 			// If neither side is open, right is passed as invalid and the move fails.
-			CardSlot destination = (flag3 ? toLeft : toRight);
-			bool destinationValid = (flag3 ? flag : flag2);
+			CardSlot destination = (favorLeft ? toLeft : toRight);
+			bool destinationValid = (favorLeft ? leftClear : rightClear);
 			yield return MoveToSlot(destination, destinationValid, target);
 			yield break;
 
@@ -63,7 +63,6 @@ namespace MelnoTro
 			// negation effect instead.
 			if (destination != null && destinationValid)
 			{
-				CardSlot slot = target.Slot;
 				yield return Singleton<BoardManager>.Instance.AssignCardToSlot(target, destination, 0.1f, null, true);
 				yield return new WaitForSeconds(0.25f);
 			}

@@ -69,8 +69,7 @@ namespace MelnoTro
             {
                 // Each kill adds its own separate +1/+1 temporary mod, so three kills stack to
                 // +3/+3.
-                CardModificationInfo mod = new CardModificationInfo(1, 1);
-                this.Card.AddTemporaryMod(mod);
+                this.Card.AddTemporaryMod(new CardModificationInfo(1, 1));
             }
 
             // Checked again because the card may be gone after the waits above. Stats are still
@@ -184,7 +183,7 @@ namespace MelnoTro
         {
             get
             {
-                // Must match the cost given in the sigil text and the 4 bones spent in OnUpkeep.
+                // Must match the cost given in the sigil text. The opponent's upkeep pays it too.
                 return 4;
             }
         }
@@ -198,7 +197,7 @@ namespace MelnoTro
 
                 if (Singleton<BoardManager>.Instance.GetSlots(Card.OpponentCard).FindAll(
                     (CardSlot x) => Util.CheckReal(x.Card, true, true)).Count > 1) {
-                    if (OpponentResourceManager.instance.OpponentBones >= 4) return true;
+                    if (OpponentResourceManager.instance.OpponentBones >= BonesCost) return true;
                 }
             }
             return false;
@@ -208,7 +207,7 @@ namespace MelnoTro
         {
             // The bones are paid first, and this method does not check the count again. It relies
             // on the bone check in RespondsToUpkeep.
-            yield return OpponentResourceManager.instance.RemoveOpponentBones(4);
+            yield return OpponentResourceManager.instance.RemoveOpponentBones(BonesCost);
 
             // Set up negation
             var mod = new CardModificationInfo();

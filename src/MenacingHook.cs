@@ -90,14 +90,14 @@ namespace MelnoTro
                     else if (Singleton<BoardManager>.Instance.OpponentSlotsCopy.Exists(x => Singleton<BoardManager>.Instance.GetCardQueuedForSlot(x) == null))
                     {
                         Singleton<ViewManager>.Instance.SwitchToView(View.OpponentQueue, false, true);
-                        PlayableCard NewCard = CardSpawner.SpawnPlayableCard(info);
-                        NewCard.SetIsOpponentCard(true);
-                        Singleton<TurnManager>.Instance.Opponent.ModifyQueuedCard(NewCard);
+                        PlayableCard newCard = CardSpawner.SpawnPlayableCard(info);
+                        newCard.SetIsOpponentCard(true);
+                        Singleton<TurnManager>.Instance.Opponent.ModifyQueuedCard(newCard);
 
-                        Singleton<BoardManager>.Instance.QueueCardForSlot(NewCard, Singleton<BoardManager>.Instance.OpponentSlotsCopy.FindAll(x => Singleton<BoardManager>.Instance.GetCardQueuedForSlot(x) == null).SeededRandomElement());
+                        Singleton<BoardManager>.Instance.QueueCardForSlot(newCard, Singleton<BoardManager>.Instance.OpponentSlotsCopy.FindAll(x => Singleton<BoardManager>.Instance.GetCardQueuedForSlot(x) == null).SeededRandomElement());
                         // The card is added to the opponent's queue list as well as being placed
                         // in the queue slot.
-                        Singleton<TurnManager>.Instance.Opponent.Queue.Add(NewCard);
+                        Singleton<TurnManager>.Instance.Opponent.Queue.Add(newCard);
                     }
                 }
                 yield return new WaitForSeconds(0.4f);

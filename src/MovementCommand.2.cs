@@ -148,18 +148,18 @@ namespace MelnoTro
             recentlySelected = null;
 
             var emptySlots = BoardManager.Instance.GetSlots(false).FindAll(x => x.Card == null); //Empty Opponent Slots
-            var opponentCards = BoardManager.Instance.GetSlots(true).FindAll(x => x.Card == null && x.opposingSlot.Card == null); //Empty Player Slots facing an empty space
-            var blockedOpponentCards = BoardManager.Instance.GetSlots(true).FindAll(x => Util.CheckReal(x.Card) && x.opposingSlot.Card == null); //Player Cards facing an empty space
+            var openPlayerSlots = BoardManager.Instance.GetSlots(true).FindAll(x => x.Card == null && x.opposingSlot.Card == null); //Empty Player Slots facing an empty space
+            var unblockedPlayerCards = BoardManager.Instance.GetSlots(true).FindAll(x => Util.CheckReal(x.Card) && x.opposingSlot.Card == null); //Player Cards facing an empty space
 
             // With attack above 0, the bearer moves to face an open player slot so it can hit
             // directly.
-            if (base.Card.Attack > 0 && opponentCards.Count > 0)
+            if (base.Card.Attack > 0 && openPlayerSlots.Count > 0)
             {
-                recentlySelected = Util.SeededRandomElement(opponentCards);
+                recentlySelected = Util.SeededRandomElement(openPlayerSlots);
             }
             else
             {
-                foreach (CardSlot slot in blockedOpponentCards)
+                foreach (CardSlot slot in unblockedPlayerCards)
                 {
                     if (slot && slot.Card)
                     {

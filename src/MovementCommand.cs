@@ -148,24 +148,24 @@ namespace MelnoTro
         public override IEnumerator OnUpkeep(bool playerUpkeep)
         {
             recentlySelected = null;
-            List<CardSlot> playerSlots = BoardManager.Instance.GetSlots(false).FindAll(x => x.Card == null);
-            // Empty opponent slots whose facing player slot is also empty.
-            List<CardSlot> opponentSlots = BoardManager.Instance.GetSlots(true).FindAll(x => x.Card == null && x.opposingSlot.Card == null);
-            // Opponent slots holding a card that passes CheckReal, with nothing across from it.
-            List<CardSlot> opponentSlots2 = BoardManager.Instance.GetSlots(true).FindAll(x => Util.CheckReal(x.Card) && x.opposingSlot.Card == null);
+            List<CardSlot> emptySlots = BoardManager.Instance.GetSlots(false).FindAll(x => x.Card == null);
+            // Empty player slots whose facing opponent slot is also empty.
+            List<CardSlot> openPlayerSlots = BoardManager.Instance.GetSlots(true).FindAll(x => x.Card == null && x.opposingSlot.Card == null);
+            // Player slots holding a card that passes CheckReal, with nothing across from it.
+            List<CardSlot> unblockedPlayerCards = BoardManager.Instance.GetSlots(true).FindAll(x => Util.CheckReal(x.Card) && x.opposingSlot.Card == null);
 
             // An attacking card takes a random open lane through the seeded helper whenever one
             // exists.
-            if (base.Card.Attack > 0 && opponentSlots.Count > 0)
+            if (base.Card.Attack > 0 && openPlayerSlots.Count > 0)
             {
-                recentlySelected = Util.SeededRandomElement(opponentSlots);
+                recentlySelected = Util.SeededRandomElement(openPlayerSlots);
             }
             else
             {
                 // Otherwise an attacker keeps the candidate whose card has the lowest health, and
                 // a zero-attack card keeps the one with the lowest attack; on ties the earlier
                 // slot stays. Example: with attack 2 and healths 3, 1, 2, the second slot wins.
-                foreach (var slot in opponentSlots2)
+                foreach (var slot in unblockedPlayerCards)
                 {
                     if (slot && slot.Card)
                     {

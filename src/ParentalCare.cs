@@ -46,11 +46,11 @@ namespace MelnoTro
         {
             Singleton<ViewManager>.Instance.SwitchToView(View.Board, false, false);
             yield return new WaitForSeconds(0.15f);
-            List<CardSlot> list1 = Singleton<BoardManager>.Instance.GetAdjacentSlots(Card.Slot);
+            List<CardSlot> slots = Singleton<BoardManager>.Instance.GetAdjacentSlots(Card.Slot);
             // The neighbours are checked again here rather than taken from the trigger test, and
             // the slot test skips null entries. For example, a bearer in a middle slot with
             // Fledglings on both sides heals two cards, one point each.
-            foreach (var cardSlot in list1)
+            foreach (var cardSlot in slots)
             {
                 if (cardSlot && Util.CheckReal(cardSlot.Card, true, true) && cardSlot.Card.HasAbility(Ability.Evolve))
                 {

@@ -58,22 +58,22 @@ namespace MelnoTro
         {
             get
             {
-                CardInfo c;
+                CardInfo card;
                 // A card can name a different token in its SauriaBoneOverride extended property;
                 // without it the Bone card is used.
                 if (Card.Info.GetExtendedProperty("SauriaBoneOverride") != null)
                 {
-                    c = CardLoader.GetCardByName(Card.Info.GetExtendedProperty("SauriaBoneOverride"));
+                    card = CardLoader.GetCardByName(Card.Info.GetExtendedProperty("SauriaBoneOverride"));
                 }
                 else
                 {
-                    c = CardLoader.GetCardByName("Sauria_Bone");
+                    card = CardLoader.GetCardByName("Sauria_Bone");
                 }
 
                 // Adds the bearer's mods, condensed by Util.CondenseMods with this sigil passed
                 // in, to the created card.
-                c.mods.Add(Util.CondenseMods(Card, new List<Ability> { ability }));
-                return c;
+                card.mods.Add(Util.CondenseMods(Card, new List<Ability> { ability }));
+                return card;
             }
         }
 
