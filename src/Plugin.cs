@@ -194,7 +194,7 @@ namespace MelnoTro
             ViciousGrowth.Init();
             Wounding.Init();
 
-            // Abilities
+            // Cards
             Bone.Init();
             Ice.Init();
             Meat.Init();
