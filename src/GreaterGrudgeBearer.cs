@@ -74,7 +74,7 @@ namespace MelnoTro
 					yield return PreSuccessfulTriggerSequence();
 					yield return new WaitForSeconds(0.1f);
 
-					// A target in the markedSlots may already have died from an earlier attack in this
+					// A target in the list may already have died from an earlier attack in this
 					// volley, so each slot is checked again before striking it.
 					if (Util.CheckReal(markedSlots[i].Card, true))
                     {
